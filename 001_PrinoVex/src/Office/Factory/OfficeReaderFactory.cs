@@ -1,0 +1,43 @@
+using PrinoVex.OfficeFactory;
+using PrinoVex.Office.IOffice;
+using PrinoVex.Office.Word;
+using PrinoVex.Office.Excel;
+using PrinoVex.Office.Powerpoint;
+using PrinoVex.Office.ConfigurationSettings;
+
+namespace PrinoVex.Office.Factory
+{
+    public class OfficeReaderFactory : IOfficeFactory
+    {
+        /// <summary>
+        /// Creator
+        /// </summary>
+        public override IOfficeReader CreateInstance(string p_strFilePath)
+        {
+            ReaderModeEnum.ReaderMode Reader_Mode;
+            // The reader mode is reloaded on every call before it is read, so a change to the
+            // configured mode takes effect for the next file without restarting.
+            Configuration.SetReaderMode();
+            Reader_Mode = Configuration.READER_MODE;        
+            switch (Reader_Mode)
+            {
+                case ReaderModeEnum.ReaderMode.MSWord:
+                    return new WordRepair(p_strFilePath);
+
+                case ReaderModeEnum.ReaderMode.MSExcel:
+                    return new ExcelRepair(p_strFilePath);
+
+                case ReaderModeEnum.ReaderMode.MSPowerpoint:
+                    return new PowerpointRepair(p_strFilePath);
+
+                // MSOffice mode is served by the Word repair reader, the same as MSWord.
+                case ReaderModeEnum.ReaderMode.MSOffice:
+                    return new WordRepair(p_strFilePath);
+
+                // An unrecognised mode yields null, so callers must check the result before use.
+                default:
+                    return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using OfficeRecoveryUIComponent.Classes.GridView;
+using OfficeRecoveryUIComponent.Classes.ViewModels;
+
+namespace OfficeRecoveryUIComponent.View
+{
+        public partial class AddFile : Window, INotifyPropertyChanged
+        {
+            
+            /// <summary>
+            /// Set to true in the constructor and never read or changed by the code in this class.
+            /// </summary>
+            public bool IsMasterCheckTrue;
+            private bool m_boolIsMasterChecked;
+            private static AddFile m_SelfReference;
+
+            public event FilesAdded eFilesAdded;
+
+            public event PropertyChangedEventHandler PropertyChanged;
+
+            /// <summary>
+            /// Description : Method that refer to its self
+            /// </summary>
+            public static AddFile AddFile_WindowInstance 
+            {
+                get 
+                {
+                    return m_SelfReference;
+                }
+            }
+
+            /// <summary>
+            /// Description : Method using to create instance of window
+            /// </summary>
+            public AddFile()
+            {
+                IsMasterCheckTrue = true;
+                m_boolIsMasterChecked = true;
+                // The static reference always points at the most recently constructed dialog, even
+                // after that dialog has been closed.
+                m_SelfReference = this;
+                
+                this.InitializeComponent();
+                this.Title = ConfigurationSettings.GetProductName();
+                
+                // The shared status starts checked so that it matches the header checkbox, which
+                // also starts checked.
+                AddFile_ViewModel.s_MasterCheckBoxStatus = true;
+            }
+
+public bool IsMasterChecked
+{
+    get
+    {
+        return m_boolIsMasterChecked;
+    }
+
+    set
+    {
+        // Raising only on a real change keeps the header binding from re-firing its Checked or
+        // Unchecked handler for the same value.
+        if (m_boolIsMasterChecked != value)
+        {
+            m_boolIsMasterChecked = value;
+            OnPropertyChanged("IsMasterChecked");
+        }
+    }
+}
+
+public void OnFilesAdded()
+{
+	// Hiding before Close keeps the window off screen while the subscribers run after it.
+	this.Visibility = Visibility.Hidden;
+	Close();
+	// With no subscriber the dialog just closes and the added files are not passed on.
+	if (this.eFilesAdded != null)
+	{
+		this.eFilesAdded();
+	}
+}
+
+public void btnClose_Click(object sender, RoutedEventArgs e)
+{
+	this.Visibility = Visibility.Hidden;
+	Close();
+}
+
+/// <summary>
+/// Setting every row's Select raises each row's Checked event, so cbxItemChecked runs once per row
+/// while this loop is still going.
+/// </summary>
+private void cbxSelectAll_Checked(object sender, RoutedEventArgs e)
+{
+	try
+	{
+		AddFile_ViewModel addFile_ViewModel = (AddFile_ViewModel)base.DataContext;
+		List<FileInfoDataModel> fileList = addFile_ViewModel.FileList;
+		AddFile_ViewModel.s_MasterCheckBoxStatus = true;
+		foreach (FileInfoDataModel current in fileList)
+		{
+			current.Select = true;
+		}
+	}
+	catch (Exception)
+	{
+		throw;
+	}
+}
+
+private void cbxSelectAll_Unchecked(object sender, RoutedEventArgs e)
+{
+	try
+	{
+		AddFile_ViewModel addFile_ViewModel = (AddFile_ViewModel)base.DataContext;
+		List<FileInfoDataModel> fileList = addFile_ViewModel.FileList;
+		AddFile_ViewModel.s_MasterCheckBoxStatus = false;
+		foreach (FileInfoDataModel current in fileList)
+		{
+			current.Select = false;
+		}
+	}
+	catch (Exception)
+	{
+		throw;
+	}
+}
+
+/// <summary>
+/// Scans rows in order and stops at the first unselected one, so rows after it keep their previous
+/// IsMasterChecked value.
+/// </summary>
+private void cbxItemChecked(object sender, RoutedEventArgs e)
+{
+	try
+	{
+		AddFile_ViewModel addFile_ViewModel = (AddFile_ViewModel)base.DataContext;
+		List<FileInfoDataModel> fileList = addFile_ViewModel.FileList;
+		// With an empty list nothing changes, including the shared master status.
+		foreach (FileInfoDataModel current in fileList)
+		{
+			if (current.Select)
+			{
+				current.IsMasterChecked = true;
+			}
+			else
+			{
+				current.IsMasterChecked = false;
+				// The shared status is only ever cleared here, never set back to true, even when
+				// every row becomes selected again.
+				AddFile_ViewModel.s_MasterCheckBoxStatus = false;
+				break;
+			}
+		}
+	}
+	catch (Exception)
+	{
+		throw;
+	}
+}
+
+private void AddFiles_Click(object sender, RoutedEventArgs e)
+{
+}
+
+private void AddFiles_Click_1(object sender, RoutedEventArgs e)
+{
+}
+
+private void btn_Submit_Click(object sender, RoutedEventArgs e)
+{
+}
+
+protected void OnPropertyChanged(string p_strPropertyName)
+{
+	if (this.PropertyChanged != null)
+	{
+		this.PropertyChanged(this, new PropertyChangedEventArgs(p_strPropertyName));
+	}
+}
+        }
+}

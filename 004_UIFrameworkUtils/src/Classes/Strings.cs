@@ -1,0 +1,9 @@
+namespace UIFrameworkUtils.Classes
+{
+    /// <summary>
+    /// Common strings that will be shared across the solution.
+    /// </summary>
+    internal class Strings
+    {
+    }
+}
