@@ -3,7 +3,7 @@ namespace PrinoVex.Zip.SysZipUtils
     /// <summary>
     /// Values of the zip format and the texts the utility compares against.
     /// </summary>
-    public class Common
+    internal class Common
     {
         /// <summary>Local file header signature "PK\x03\x04", read as a little-endian Int32.</summary>
         public const int PK_SIGNATURE = 0x04034b50;

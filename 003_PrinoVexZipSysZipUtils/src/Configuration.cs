@@ -3,7 +3,7 @@ namespace PrinoVex.Zip.SysZipUtils
     /// <summary>
     /// Working settings of the zip utility.
     /// </summary>
-    public class Configuration
+    internal class Configuration
     {
         public enum MODE
         {

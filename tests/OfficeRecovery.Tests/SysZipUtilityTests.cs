@@ -39,7 +39,7 @@ namespace OfficeRecovery.Tests
         {
             string strArchive = WriteArchive("a.zip", Entries);
             byte[] bytes = File.ReadAllBytes(strArchive);
-            int intCentralDirectory = System.BitConverter.ToInt32(bytes, bytes.Length - Common.EOCD_LENGTH + 16);
+            int intCentralDirectory = System.BitConverter.ToInt32(bytes, bytes.Length - 22 + 16);
             File.WriteAllBytes(strArchive, bytes.Take(intCentralDirectory + 10).ToArray());
             string strOutput = PathOf("out");
 

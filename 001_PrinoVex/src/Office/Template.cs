@@ -1,8 +1,6 @@
 using PrinoVex.Office.IOffice;
-using Aspose.Words.Drawing;
 using System.Xml.XPath;
 using Aspose.Words;
-using SysZip;
 
 namespace PrinoVex.Office
 {

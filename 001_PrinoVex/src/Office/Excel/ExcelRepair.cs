@@ -114,6 +114,7 @@ namespace PrinoVex.Office.Excel
                                     || ex is RegisteredManifestMissingException
                                     || ex is MissingMediaResourceException)
                                 {
+                                    boolReturnValue = false;
                                     objOfficeFile.RepairStatus = false;
                                 }
 
@@ -123,9 +124,8 @@ namespace PrinoVex.Office.Excel
                                     OwnerModule = IOffice.ProgressUpdateEventArgs.ProgressCategory.Individual
                                 });
 
-                                // This overwrites the false status set in the catch above. If the
-                                // sequence threw, boolReturnValue keeps the value from the
-                                // previous file, so a failed file can inherit that earlier result.
+                                // If the sequence threw, the catch above has set boolReturnValue
+                                // to false, so a failed file never takes the previous file's result.
                                 objOfficeFile.RepairStatus = boolReturnValue;
 
                                 break;
@@ -148,6 +148,48 @@ namespace PrinoVex.Office.Excel
             }
 
             // Returns the result of the last file processed, not a total for the whole list.
+            return boolReturnValue;
+        }
+
+        /// <summary>
+        /// Repairs each OOXML file through the advanced repair sequence and writes the repaired
+        /// package beside the source. Returns the result for the last file only.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override Boolean NormalRepair(List<String> p_listFileToRepair)
+        {
+            Boolean boolReturnValue = false;
+            try
+            {
+                if (p_listFileToRepair?.Count > 0)
+                {
+                    foreach (String sourcePath in p_listFileToRepair)
+                    {
+                        IOffice.OfficeFile objOfficeFile = new IOffice.OfficeFile();
+                        SourcePath = sourcePath;
+
+                        if (DetermineFileFormatSpecification(sourcePath) == FileFormatType.OOXML)
+                        {
+                            boolReturnValue = RunOOXMLAdvancedRepairSequence(ref objOfficeFile);
+                            if (boolReturnValue)
+                                boolReturnValue = ConstructOOXMLFile(objOfficeFile);
+                        }
+                    }
+                }
+            }
+            catch (Exception ex) when (ex is MainContentFileMissing
+                || ex is RegisteredManifestMissingException
+                || ex is MissingMediaResourceException)
+            {
+                OfficeReader.LogFile.Error(ex.Message);
+                OfficeReader.LogFile.Error(ex.StackTrace);
+                throw;
+            }
+            catch (Exception ex)
+            {
+                OfficeReader.LogFile.Error(ex.Message);
+                OfficeReader.LogFile.Error(ex.StackTrace);
+            }
             return boolReturnValue;
         }
 

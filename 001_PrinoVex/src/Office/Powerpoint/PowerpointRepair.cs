@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using Aspose.Words.Saving;
 using PrinoVex.Office.IOffice;
 using PrinoVex.Zip;
 using System.Xml;
@@ -69,9 +68,9 @@ namespace PrinoVex.Office.Powerpoint {
                                     catch (Exception exp) when (exp is MainContentFileMissing ||
                                                                 exp is RegisteredManifestMissingException ||
                                                                 exp is MissingMediaResourceException) {
-                                        // This status is overwritten just below by the flag. After
-                                        // a repair exception, the flag still holds the previous
-                                        // file's result.
+                                        // The flag is cleared too, so a failed file never takes
+                                        // the previous file's result.
+                                        boolOOXMLFileRepaired = false;
                                         objOfficeFile.RepairStatus = false;
                                     }
                                     OnProgressUpdate(new ProgressUpdateEventArgs { Pecentage = 100, OwnerModule = ProgressUpdateEventArgs.ProgressCategory.This });
@@ -94,6 +93,47 @@ namespace PrinoVex.Office.Powerpoint {
             finally {
             }
             return boolOOXMLFileRepaired;
+        }
+
+        /// <summary>
+        /// Repairs each OOXML file through the advanced repair sequence and writes the repaired
+        /// package beside the source. Returns the result for the last file only.
+        /// </summary>
+        public override bool NormalRepair(List<string> p_listFilesToRepair) {
+            bool boolOOXMLFileRepaired = false;
+            try {
+                if (p_listFilesToRepair?.Count > 0) {
+                    foreach (string strSourceLocation in p_listFilesToRepair) {
+                        OfficeFile objOfficeFile = new OfficeFile();
+                        SourcePath = strSourceLocation;
+                        if (DetermineFileFormatSpecification(strSourceLocation) == FileFormatType.OOXML) {
+                            boolOOXMLFileRepaired = RunOOXMLAdvancedRepairSequence(ref objOfficeFile);
+                            if (boolOOXMLFileRepaired) boolOOXMLFileRepaired = ConstructOOXMLFile(objOfficeFile);
+                        }
+                    }
+                }
+            }
+            catch (Exception exp) when (exp is MainContentFileMissing ||
+                                        exp is RegisteredManifestMissingException ||
+                                        exp is MissingMediaResourceException) {
+                LogFile.Error(exp.Message);
+                LogFile.Error(exp.StackTrace);
+                throw;
+            }
+            catch (Exception exp) {
+                LogFile.Error(exp.Message);
+                LogFile.Error(exp.StackTrace);
+            }
+            return boolOOXMLFileRepaired;
+        }
+
+        /// <summary>
+        /// PowerPoint has no raw rebuild. SaveFile calls this only after IsRecoveredFileHealthy
+        /// fails, and that checks Word and Excel files alone, so it is never reached; it returns
+        /// false.
+        /// </summary>
+        public override bool RepairFileAsRaw(OfficeFile f_objFile, string destinationPath) {
+            return false;
         }
 
         /// <summary>

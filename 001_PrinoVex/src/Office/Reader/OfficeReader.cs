@@ -379,9 +379,9 @@ namespace PrinoVex.Office.Reader
                 string strOOXMLFolder = Guid.NewGuid().ToString();
                 string strPath = System.IO.Path.GetTempPath();
                 String strRepairedPath = strPath + strOOXMLFolder;
-                // This subscribes to a static event on every call, so each deflate adds another
-                // handler. Progress from later files is then raised once for every earlier
-                // subscription.
+                // The event is static: the handler is taken off before it is added, so each
+                // deflate raises every progress step once, however many files came before.
+                SysZipUtility.DeflateProgressChanged -= new DeflateProgress(SysZipUtility_DeflateProgressChanged);
                 SysZipUtility.DeflateProgressChanged += new DeflateProgress(SysZipUtility_DeflateProgressChanged);
 
                 // The archive is extracted to a new folder named with a GUID under the temp path,
@@ -735,9 +735,9 @@ namespace PrinoVex.Office.Reader
             {
                 string strExtension = Path.GetExtension(SourcePath);
                 // The repaired file sits beside the source. For example, "C:\d\a.docx" gives
-                // "C:\d\a" + REPAIRED + ".docx". Removing every "." here also strips dots from
-                // folder names in the path.
-                string strRepairedFile = Path.ChangeExtension(SourcePath, "").Replace(".", "");
+                // "C:\d\a" + REPAIRED + ".docx". Only the extension is removed, so dotted folder
+                // names in the path stay as they are.
+                string strRepairedFile = Path.ChangeExtension(SourcePath, null);
                 strRepairedFile += CommonMembers.REPAIRED;
                 strRepairedFile = (Path.ChangeExtension(strRepairedFile, strExtension));
 
@@ -903,7 +903,7 @@ namespace PrinoVex.Office.Reader
             if (File.Exists(filePath))
             {
                 string strProduct = Configuration.ProductName;
-                if (strProduct.Contains("Word)"))
+                if (strProduct.Contains("Word"))
                 {
                     Microsoft.Office.Interop.Word.Application oWord = null;
                     Microsoft.Office.Interop.Word.Documents oWordDocs = null;
@@ -988,6 +988,9 @@ namespace PrinoVex.Office.Reader
         public bool SaveFile(SaveFileParams p_objSaveParams)
         {
             bool m_Status = false;
+            // The static stop flag is cleared before each save, so an earlier StopExport does not
+            // cancel this one.
+            SysZipUtility.StopCompress = false;
             try
             {
                 OfficeFile objOfficeFile = p_objSaveParams.File;
@@ -1155,8 +1158,7 @@ namespace PrinoVex.Office.Reader
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StopExport()
         {
-            // This is also a static flag, and nothing shown here clears it again, so after
-            // StopExport later compressions stay stopped.
+            // This is also a static flag; SaveFile and GetFileForPreview clear it when they start.
             SysZipUtility.StopCompress = true;
             StopExportProcess = true;
         }
@@ -1179,6 +1181,7 @@ namespace PrinoVex.Office.Reader
         public bool GetFileForPreview(OfficeFile p_objOfficeFile)
         {
             bool m_Status = false;
+            SysZipUtility.StopCompress = false;
             try
             {
                 String strFileExtension = GetFileExtension();

@@ -10,9 +10,7 @@ using PrinoVex.Office.Common;
 using PrinoVex.Office.CustomExceptions;
 using PrinoVex.Office.IOffice;
 using PrinoVex.Office.Reader;
-using PrinoVex.Office.Word.Macros;
 using PrinoVex.Zip.SysZipUtils;
-using PrinoVex.Zip.SysZipUtils.Common;
 using PrinoVex.Zip.SysZipUtils.CustomExceptions;
 
 namespace PrinoVex.Office.Word
