@@ -18,5 +18,13 @@ namespace UIFrameworkUtils.Classes
         /// Gets or Sets the progress percentage.
         /// </summary>
         public int ProgressPercentage { get; set; }
+
+        /// <summary>
+        /// Creates the exception for the given out-of-range percentage.
+        /// </summary>
+        public InvalidProgressPercentageValue(int p_intProgressPercentage) : base(m_strMessage)
+        {
+            ProgressPercentage = p_intProgressPercentage;
+        }
     }
 }

@@ -9,8 +9,6 @@ using UIFrameworkUtils.Customizations;
 
 namespace UIFrameworkUtils.Views
 {
-
-    public delegate void StopProcess(object sender);
     /// <summary>
     /// Interaction logic for ProgressView.xaml
     /// </summary>

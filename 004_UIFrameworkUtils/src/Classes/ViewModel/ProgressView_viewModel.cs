@@ -144,10 +144,10 @@ namespace UIFrameworkUtils.Classes.ViewModel
                 // Setting the same percentage again is a no-op. It neither validates nor notifies.
                 if (m_intProgressPercentage != value)
                 {
-                    if (m_intProgressPercentage < 0 || m_intProgressPercentage > 100)
+                    if (value < 0 || value > 100)
                         throw (new InvalidProgressPercentageValue(value));
 
-                    // The value is stored only after the range check passes. When
+                    // The new value is checked before it is stored. When
                     // InvalidProgressPercentageValue is thrown, the previous percentage remains
                     // and no notification is sent.
                     m_intProgressPercentage = value;

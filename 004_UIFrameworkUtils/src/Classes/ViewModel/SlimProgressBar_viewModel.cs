@@ -27,10 +27,11 @@ namespace UIFrameworkUtils.Classes.ViewModel
             }
             set
             {
-                // Reassigning the current value neither validates nor raises the event.
+                // Reassigning the current value neither validates nor raises the event. A new value
+                // outside 0 to 100 is refused before it is stored.
                 if (m_intProgressPercentage != value)
                 {
-                    if (m_intProgressPercentage < 0 || m_intProgressPercentage > 100)
+                    if (value < 0 || value > 100)
                         throw (new InvalidProgressPercentageValue(value));
 
                     m_intProgressPercentage = value;
