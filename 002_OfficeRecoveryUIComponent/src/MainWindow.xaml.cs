@@ -3,19 +3,15 @@ using System.IO;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using WpfApp1;
 using OfficeRecoveryUIComponent.Classes.ViewModels;
 using System.Runtime.CompilerServices;
 using System.ComponentModel;
-using OfficeRecoveryUIComponent.Classes.MessageBox;
 using Common;
+using UIFrameworkUtils.Classes;
 using UIFrameworkUtils.Customizations;
-using foxleezh;
 using OfficeRecoveryUIComponent.Classes.Tree_FolderView;
 using System.Diagnostics;
 using OfficeRecoveryUIComponent.AxContainer;
-using OfficeRecoveryUIComponent.Utility;
-using SysFrameworkNet;
 using UIFrameworkUtils.Views;
 using System.Windows.Forms;
 using System.Reflection;
@@ -23,9 +19,6 @@ using System.Security.AccessControl;
 using System.Security.Principal;
 using SysStartUpHelper;
 using System.Configuration;
-using OfficeRecoveryUIComponent.Interop;
-using Microsoft.Password.Validation;
-using PageSizeExample;
 using System.Printing;
 using System.Drawing.Printing;
 using System.Windows.Input;
@@ -210,8 +203,8 @@ namespace OfficeRecoveryUIComponent
                 if (CheckIfAppRunning() == true)
                 {
                     DialogBoxParams m_objParam = new DialogBoxParams();
-                    m_objParam.Level = DialogBoxLevel.Info;
-                    m_objParam.Mode = DialogBoxType.Ok;
+                    m_objParam.Level = DialogBoxLevel.INFO;
+                    m_objParam.Mode = DialogBoxType.OK;
                     if (DialogBox.ShowAlert(Strings.APP_ALREADY_RUNNING, m_objParam, ConfigurationSettings.GetThemeColor(ConfigurationSettings.GetProductName())
                                             , "#FFFFFF", ConfigurationSettings.GetProductName(), ""))
                     {
@@ -231,8 +224,8 @@ namespace OfficeRecoveryUIComponent
         protected override void OnClosing(CancelEventArgs e)
         {
             DialogBoxParams params_Msg_Popup = new DialogBoxParams();
-            params_Msg_Popup.Level = DialogBoxLevel.Message;
-            params_Msg_Popup.Mode = DialogBoxType.YesNoCancel;
+            params_Msg_Popup.Level = DialogBoxLevel.CONFIRM;
+            params_Msg_Popup.Mode = DialogBoxType.YESNO;
             if (DialogBox.ShowAlert(Strings.EXIT_APPLICATION
                 , params_Msg_Popup
                 , ConfigurationSettings.GetThemeColor(ConfigurationSettings.GetProductName())
@@ -347,8 +340,8 @@ namespace OfficeRecoveryUIComponent
                     p_Model.DemoVersion = false;
                     PreActivatedbtn = true;
                     DialogBoxParams Msg_Popup = new DialogBoxParams();
-                    Msg_Popup.Level = DialogBoxLevel.Error;
-                    Msg_Popup.Mode = DialogBoxType.Ok;
+                    Msg_Popup.Level = DialogBoxLevel.ERROR;
+                    Msg_Popup.Mode = DialogBoxType.OK;
                     BtnReactivate.IsEnabled = false;
                 }
                 else if (product_string == "DEMO 100" || ConfigurationSettings.GetProductName().Contains(Strings.VIEWER))

@@ -121,6 +121,17 @@ namespace OfficeRecovery.Tests
         }
 
         [Fact]
+        public void RepairFile_RepairsAgainAfterAStoppedRepair()
+        {
+            IOfficeReader reader = CreateReader(Word);
+            reader.StopRepair();
+
+            Assert.True(Repair(reader, OfficeParams.RepairType.ADVANCED, WritePackage(Word, "letter.docx")));
+
+            Assert.True(Files.Single().RepairStatus);
+        }
+
+        [Fact]
         public void CreateInstance_RefusesAnyOtherKey()
         {
             CreateReader(Word);

@@ -15,7 +15,6 @@ using System.Windows.Forms;
 using Excel = Microsoft.Office.Interop.Excel;
 using PPT = Microsoft.Office.Interop.PowerPoint;
 using Word = Microsoft.Office.Interop.Word;
-using MsFrmController;
 using Office = Microsoft.Office.Core;
 
 namespace OfficeRecoveryUIComponent.AxContainer
@@ -154,7 +153,7 @@ namespace OfficeRecoveryUIComponent.AxContainer
                 SpawnedProcess = Process.GetProcessById(processId);
                 m_boolInitialized = true;
             }
-            else if (p_strProductName.Contains("Word") || p_strProductName.Contains("PPTX"))
+            else if (p_strProductName.Contains("Word") || p_strProductName.Contains("DOCX"))
             {
                 MsWordInstance.WindowState = Word.WdWindowState.wdWindowStateMaximize;
                 MsWordInstance.Visible = true;
@@ -373,6 +372,93 @@ namespace OfficeRecoveryUIComponent.AxContainer
                         throw new Exception("File Highly Corrupt");
                     }
                 }
+            }
+            catch (Exception ex) when (ex.Message.Contains("File Highly Corrupt"))
+            {
+                throw ex;
+            }
+            catch (Exception ex)
+            {
+                LogFile.Error(ex.Message);
+                LogFile.Error(ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Closes any running PowerPoint instance, starts a fresh one embedded in this control, and
+        /// opens the file read-only. Double-click and right-click in the preview are cancelled.
+        /// </summary>
+        public void OpenPresentation(string p_strFileName)
+        {
+            try
+            {
+                CloseProduct(ConfigurationSettings.GetProductName());
+                if (!m_boolInitialized)
+                    Initialize(ConfigurationSettings.GetProductName(), true);
+
+                Presentations = MsPowerPointInstance.Presentations;
+                OnProgressUpdate(50);
+                try
+                {
+                    Presentation = Presentations.Open(p_strFileName, Office.MsoTriState.msoTrue, Office.MsoTriState.msoFalse, Office.MsoTriState.msoTrue);
+                }
+                catch (Exception ex)
+                {
+                    LogFile.Error(ex.Message);
+                    LogFile.Error(ex.StackTrace);
+                    throw new Exception("File Highly Corrupt");
+                }
+                MsPowerPointInstance.WindowBeforeDoubleClick += MsPowerPointInstance_WindowBeforeDoubleClick;
+                MsPowerPointInstance.WindowBeforeRightClick += MsPowerPointInstance_WindowBeforeRightClick;
+                OnProgressUpdate(100);
+            }
+            catch (Exception ex) when (ex.Message.Contains("File Highly Corrupt"))
+            {
+                throw ex;
+            }
+            catch (Exception ex)
+            {
+                LogFile.Error(ex.Message);
+                LogFile.Error(ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Closes any running Word instance, starts a fresh one, opens the file read-only and
+        /// embeds its window in this control. Double-click, right-click and selection in the
+        /// preview are cancelled.
+        /// </summary>
+        public void OpenDocument(string p_strFileName)
+        {
+            try
+            {
+                CloseProduct(ConfigurationSettings.GetProductName());
+                // Word's window exists only with a document, so the document is opened before
+                // Initialize reads its windows and handle.
+                MsWordInstance = (Word.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("000209FF-0000-0000-C000-000000000046")));
+                Documents = MsWordInstance.Documents;
+                try
+                {
+                    Document = Documents.Open(p_strFileName, Missing.Value, true,
+                        Missing.Value, Missing.Value, Missing.Value, Missing.Value,
+                        Missing.Value, Missing.Value, Missing.Value, Missing.Value,
+                        Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+                }
+                catch (Exception ex)
+                {
+                    LogFile.Error(ex.Message);
+                    LogFile.Error(ex.StackTrace);
+                    throw new Exception("File Highly Corrupt");
+                }
+                OnProgressUpdate(50);
+                m_ptrWordHandle = new IntPtr(Document.ActiveWindow.Hwnd);
+                if (!m_boolInitialized)
+                    Initialize(ConfigurationSettings.GetProductName(), true);
+
+                MsWordInstance.WindowBeforeDoubleClick += MsWordInstance_WindowBeforeDoubleClick;
+                MsWordInstance.WindowBeforeRightClick += MsWordInstance_WindowBeforeRightClick;
+                MsWordInstance.WindowSelectionChange += MsWordInstance_WindowSelectionChange;
+                OnProgressUpdate(100);
             }
             catch (Exception ex) when (ex.Message.Contains("File Highly Corrupt"))
             {

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
+using System.Linq;
 using System.Windows;
+using Microsoft.Win32;
 using OfficeRecoveryUIComponent.Classes.GridView;
 using OfficeRecoveryUIComponent.Classes.ViewModels;
 
@@ -49,6 +52,8 @@ namespace OfficeRecoveryUIComponent.View
                 // The shared status starts checked so that it matches the header checkbox, which
                 // also starts checked.
                 AddFile_ViewModel.s_MasterCheckBoxStatus = true;
+                this.combo_DriveSelector.ItemsSource = DriveInfo.GetDrives().Where(drive => drive.IsReady).Select(drive => drive.RootDirectory.FullName);
+                this.combo_DriveSelector.SelectedIndex = 0;
             }
 
 public bool IsMasterChecked
@@ -165,12 +170,67 @@ private void AddFiles_Click(object sender, RoutedEventArgs e)
 {
 }
 
+/// <summary>
+/// Adds the chosen files of the product's types as ticked rows.
+/// </summary>
 private void AddFiles_Click_1(object sender, RoutedEventArgs e)
 {
+	OpenFileDialog openFileDialog = new OpenFileDialog();
+	openFileDialog.Multiselect = true;
+	openFileDialog.Filter = AddFile_ViewModel.GetFileDialogFilter();
+	if (openFileDialog.ShowDialog(this) == true)
+	{
+		((AddFile_ViewModel)base.DataContext).AddFiles(openFileDialog.FileNames);
+		this.FileGridView.Items.Refresh();
+	}
+}
+
+/// <summary>
+/// Adds the product's files under the chosen folder and its subfolders.
+/// </summary>
+private void AddFolder_Click(object sender, RoutedEventArgs e)
+{
+	using (System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog())
+	{
+		if (folderBrowserDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+		{
+			((AddFile_ViewModel)base.DataContext).AddFolder(folderBrowserDialog.SelectedPath, true);
+			this.FileGridView.Items.Refresh();
+		}
+	}
+}
+
+/// <summary>
+/// Adds the product's files found on the chosen drive, in its sub folders too when that is ticked.
+/// </summary>
+private void SearchFolder_Click(object sender, RoutedEventArgs e)
+{
+	if (this.combo_DriveSelector.SelectedItem == null)
+	{
+		return;
+	}
+	((AddFile_ViewModel)base.DataContext).AddFolder(this.combo_DriveSelector.SelectedItem.ToString(), this.check_RecursiveSearch.IsChecked == true);
+	this.FileGridView.Items.Refresh();
+}
+
+/// <summary>
+/// Shows the panel of the checked radio button. It also runs while the window is built, before
+/// the panels exist.
+/// </summary>
+private void Radio_Checked(object sender, RoutedEventArgs e)
+{
+	if (this.panel_AddFile == null || this.panel_SearchPanel == null)
+	{
+		return;
+	}
+	bool searchChecked = this.Radio_Search.IsChecked == true;
+	this.panel_AddFile.Visibility = searchChecked ? Visibility.Collapsed : Visibility.Visible;
+	this.panel_SearchPanel.Visibility = searchChecked ? Visibility.Visible : Visibility.Collapsed;
 }
 
 private void btn_Submit_Click(object sender, RoutedEventArgs e)
 {
+	OnFilesAdded();
 }
 
 protected void OnPropertyChanged(string p_strPropertyName)

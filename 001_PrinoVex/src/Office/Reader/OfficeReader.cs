@@ -881,9 +881,10 @@ namespace PrinoVex.Office.Reader
             // p_paramOffice is read here before the null checks below, so a null argument fails at
             // this line.
             FilesToRepair = p_paramOffice.RepairFileList;
-            // The static stop flag is cleared before each run, so an earlier StopRepair does not
+            // The stop flags are cleared before each run, so an earlier StopRepair does not
             // cancel this one.
             SysZipUtility.StopDecompress = false;
+            StopRepairProcess = false;
 
             if (p_paramOffice != null && p_paramOffice.RepairMode == OfficeParams.RepairType.NORMAL)
                 m_Status = NormalRepair(FilesToRepair);

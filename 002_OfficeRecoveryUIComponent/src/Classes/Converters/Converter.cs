@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using PrinoVex.Office.OfficeReloaded.Excel;
 using System;
 using System.Linq;
 using System.Windows.Data;
