@@ -40,7 +40,7 @@ namespace Aspose.Words
             }
 
             const string Xps = "http://schemas.microsoft.com/xps/2005/06";
-            using (ZipArchive xps = ZipFile.Open(fileName, ZipArchiveMode.Create))
+            using (ZipArchive xps = new ZipArchive(File.Create(fileName), ZipArchiveMode.Create))
             {
                 WriteEntry(xps, "[Content_Types].xml", "<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\">"
                     + "<Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/>"

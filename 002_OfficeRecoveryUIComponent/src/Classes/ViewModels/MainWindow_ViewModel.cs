@@ -40,6 +40,9 @@ namespace OfficeRecoveryUIComponent.Classes.ViewModels
         private IOfficeReader m_Reader;
         private bool m_boolDemoVersion;
 
+        /// <summary>The XPS document the document viewer shows; it stays open while it is shown.</summary>
+        private XpsDocument m_XpsPreview;
+
         /// <summary>The progress window of the running repair or save, which the reader's progress updates.</summary>
         private ProgressView m_ProgressView;
 
@@ -231,10 +234,12 @@ namespace OfficeRecoveryUIComponent.Classes.ViewModels
             string strProduct = ConfigurationSettings.GetProductName();
             if (strProduct.Contains("Word") || strProduct.Contains("DOCX"))
             {
+                objWindow.documentViewer.Document = null;
+                m_XpsPreview?.Close();
                 string strXpsFile = Path.ChangeExtension(objFile.RepairedFilePath, ".xps");
                 new Aspose.Words.Document(objFile.RepairedFilePath).Save(strXpsFile);
-                using (XpsDocument objXps = new XpsDocument(strXpsFile, FileAccess.Read))
-                    objWindow.documentViewer.Document = objXps.GetFixedDocumentSequence();
+                m_XpsPreview = new XpsDocument(strXpsFile, FileAccess.Read);
+                objWindow.documentViewer.Document = m_XpsPreview.GetFixedDocumentSequence();
                 if (File.Exists(objFile.ExtractedTextPath))
                     objWindow.richTextBox.Document = new FlowDocument(new Paragraph(new Run(File.ReadAllText(objFile.ExtractedTextPath))));
             }
