@@ -1003,6 +1003,8 @@ namespace PrinoVex.Zip.SysZipUtils {
                     if (loopEntry.LocalHeader.CompressionMethod == 8)
                     {
                         this.GetOutputStream(ref o_fileSourceArchive, ref o_deflateStreamSource, ref o_fileOutput, ref loopEntry);
+                        // As for stored entries, an entry whose output could not be opened is skipped.
+                        if (o_fileOutput != null && o_fileSourceArchive != null)
                         try
                         {
                             this.WriteDataToDestination(ref o_fileSourceArchive, ref o_deflateStreamSource, ref o_fileOutput, loopEntry);

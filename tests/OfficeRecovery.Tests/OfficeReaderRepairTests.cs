@@ -121,6 +121,17 @@ namespace OfficeRecovery.Tests
         }
 
         [Fact]
+        public void AdvancedRepair_SkipsMissingAndNonOOXMLFiles()
+        {
+            IOfficeReader reader = CreateReader(Word);
+            string strOldFormat = WritePackage(Word, "old.doc");
+
+            Repair(reader, OfficeParams.RepairType.ADVANCED, PathOf("missing.docx"), strOldFormat);
+
+            Assert.Empty(Files);
+        }
+
+        [Fact]
         public void RepairFile_RepairsAgainAfterAStoppedRepair()
         {
             IOfficeReader reader = CreateReader(Word);

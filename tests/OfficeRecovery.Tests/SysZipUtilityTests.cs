@@ -110,6 +110,17 @@ namespace OfficeRecovery.Tests
         }
 
         [Fact]
+        public void Decompress_WritesNoEntryOutsideTheOutputFolder()
+        {
+            string strArchive = WriteArchive("a.zip", "../escaped.txt", "outside", "inside.txt", "inside");
+
+            SysZipUtility.Decompress(strArchive, PathOf("out"));
+
+            Assert.False(File.Exists(PathOf("escaped.txt")));
+            Assert.Equal("inside", File.ReadAllText(PathOf(Path.Combine("out", "inside.txt"))));
+        }
+
+        [Fact]
         public void Decompress_MissingArchiveThrows()
         {
             Assert.Throws<FileDoesNotExistException>(() => SysZipUtility.Decompress(PathOf("missing.zip"), PathOf("out")));
