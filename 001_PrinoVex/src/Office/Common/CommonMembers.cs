@@ -10,7 +10,7 @@ namespace PrinoVex.Office.Common
         #region Package structure
         internal const string CONTENT_TYPES_XML = "[Content_Types].xml";
         internal const string RELS_FOLDER_NAME = "_rels";
-        internal const string _RELS = "_rels";
+        internal const string _RELS = RELS_FOLDER_NAME;
         internal const string RELS_XML = ".rels";
         internal const string XML = ".xml";
         internal const string DOC_PROPS_FOLDER = "docProps";
@@ -79,12 +79,12 @@ namespace PrinoVex.Office.Common
         internal const string PRESENTATION_XML_RELS_TARGET = "ppt/presentation.xml";
 
         internal const string CORE_XML_RELS_ID = "rId2";
-        internal const string PPT_CORE_XML_RELS_ID = "rId2";
+        internal const string PPT_CORE_XML_RELS_ID = CORE_XML_RELS_ID;
         internal const string CORE_XML_RELS_TYPE = "http://schemas.openxmlformats.org/package/2006/relationships/metadata/core-properties";
         internal const string CORE_XML_RELS_TARGET = "docProps/core.xml";
 
         internal const string APP_XML_RELS_ID = "rId3";
-        internal const string PPT_APP_XML_RELS_ID = "rId3";
+        internal const string PPT_APP_XML_RELS_ID = APP_XML_RELS_ID;
         internal const string APP_XML_RELS_TYPE = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/extended-properties";
         internal const string APP_XML_RELS_TARGET = "docProps/app.xml";
 
@@ -119,7 +119,7 @@ namespace PrinoVex.Office.Common
         internal const string ITEM_PROPS1 = "itemProps1.xml";
         internal const string ITEM_PROPRS_ATTRIBUTES = "application/vnd.openxmlformats-officedocument.customXmlProperties+xml";
         internal const string ITEM_PROPS_XML = "itemProps";
-        internal const string ITEM_PROPS_ATTRIBUTE = "application/vnd.openxmlformats-officedocument.customXmlProperties+xml";
+        internal const string ITEM_PROPS_ATTRIBUTE = ITEM_PROPRS_ATTRIBUTES;
         #endregion
 
         #region Word part names
@@ -184,19 +184,19 @@ namespace PrinoVex.Office.Common
         internal const string TABLE_ATTRIBUTE = "application/vnd.openxmlformats-officedocument.spreadsheetml.table+xml";
         internal const string DRAWINGS_XML = "/drawings/drawing";
         internal const string DRAWINGS_ATTRIBUTE = "application/vnd.openxmlformats-officedocument.drawing+xml";
-        internal const string DIAGRAMS_LAYOUT_XML = "/diagrams/layout";
-        internal const string DIAGRAMS_LAYOUT_ATTRIBUTE = "application/vnd.openxmlformats-officedocument.drawingml.diagramLayout+xml";
-        internal const string DIAGRAMS_QUICKSTYLE_XML = "/diagrams/quickStyle";
-        internal const string DIAGRAMS_QUICKSTYLE_ATTRIBUTE = "application/vnd.openxmlformats-officedocument.drawingml.diagramStyle+xml";
-        internal const string DIAGRAMS_DATA_XML = "/diagrams/data";
-        internal const string DIAGRAMS_DATA_ATTRIBUTE = "application/vnd.openxmlformats-officedocument.drawingml.diagramData+xml";
-        internal const string DIAGRAMS_COLORS_XML = "/diagrams/colors";
-        internal const string DIAGRAMS_COLORS_ATTRIBUTE = "application/vnd.openxmlformats-officedocument.drawingml.diagramColors+xml";
+        internal const string DIAGRAMS_LAYOUT_XML = LAYOUT;
+        internal const string DIAGRAMS_LAYOUT_ATTRIBUTE = LAYOUT_ATTTRIBUTE;
+        internal const string DIAGRAMS_QUICKSTYLE_XML = QUICK_STYLE;
+        internal const string DIAGRAMS_QUICKSTYLE_ATTRIBUTE = QUICK_STYLE_ATTRIBUTE;
+        internal const string DIAGRAMS_DATA_XML = DATA;
+        internal const string DIAGRAMS_DATA_ATTRIBUTE = DATA_ATTRIBUTE;
+        internal const string DIAGRAMS_COLORS_XML = COLORS;
+        internal const string DIAGRAMS_COLORS_ATTRIBUTE = COLORS_ATTRIBUTE;
         internal const string DIAGRAM_DRAWING_XML = "/diagrams/drawing";
-        internal const string XLS_CHARTS_XML = "/charts/chart";
-        internal const string XLS_CHARTS_ATTRIBUTE = "application/vnd.openxmlformats-officedocument.drawingml.chart+xml";
-        internal const string CHART_STYLE_XML = "/charts/style";
-        internal const string CHART_COLORS_XML = "/charts/colors";
+        internal const string XLS_CHARTS_XML = CHARTS;
+        internal const string XLS_CHARTS_ATTRIBUTE = CHARTS_ATTRIBUTE;
+        internal const string CHART_STYLE_XML = CHART_STYLE;
+        internal const string CHART_COLORS_XML = CHART_COLORS;
         internal const string CALC_CHAIN_XML = "calcChain.xml";
         internal const string CALC_CHAIN_ATTRIBUTE = "application/vnd.openxmlformats-officedocument.spreadsheetml.calcChain+xml";
         internal const string QUERY_TABLE_XML = "/queryTables/queryTable";
@@ -224,8 +224,8 @@ namespace PrinoVex.Office.Common
         internal const string PPT_SLIDEMASTER_ATTRIBUTE = "application/vnd.openxmlformats-officedocument.presentationml.slideMaster+xml";
         internal const string PPT_SLIDE_XML = "/slides/slide";
         internal const string PPT_SLIDE_ATTRIBUTE = "application/vnd.openxmlformats-officedocument.presentationml.slide+xml";
-        internal const string PPT_THEME_XML = "/theme/theme";
-        internal const string PPT_THEME_ATTRIBUTE = "application/vnd.openxmlformats-officedocument.theme+xml";
+        internal const string PPT_THEME_XML = THEME1_XML;
+        internal const string PPT_THEME_ATTRIBUTE = THEME1_ATTRIBUTE;
         internal const string PPT_NOTES_MASTER_XML = "/notesMasters/notesMaster";
         internal const string PPT_NOTES_MASTER_ATTRIBUTE = "application/vnd.openxmlformats-officedocument.presentationml.notesMaster+xml";
         #endregion
