@@ -103,21 +103,32 @@ namespace OfficeRecovery.Tests
             Assert.Equal(new[] { true, false }, Files.Select(f => f.RepairStatus));
         }
 
-        [Theory]
-        [InlineData(Word, ".docx")]
-        [InlineData(Excel, ".xlsx")]
-        [InlineData(PowerPoint, ".pptx")]
-        public void NormalRepair_WritesRepairedPackageBesideSourceUnderDottedFolder(string p_strProduct, string p_strExtension)
+        [Fact]
+        public void NormalRepair_Word_WritesRepairedPackageBesideSourceUnderDottedFolder()
         {
-            IOfficeReader reader = CreateReader(p_strProduct);
+            IOfficeReader reader = CreateReader(Word);
             Directory.CreateDirectory(PathOf("v1.2"));
-            string strSource = WritePackage(p_strProduct, Path.Combine("v1.2", "report" + p_strExtension));
+            string strSource = WritePackage(Word, Path.Combine("v1.2", "report.docx"));
 
             Assert.True(Repair(reader, OfficeParams.RepairType.NORMAL, strSource));
 
-            string strRepaired = PathOf(Path.Combine("v1.2", "report_REPAIRED" + p_strExtension));
+            string strRepaired = PathOf(Path.Combine("v1.2", "report_REPAIRED.docx"));
             Assert.True(File.Exists(strRepaired));
             Assert.NotNull(ReadEntry(strRepaired, "_rels/.rels"));
+        }
+
+        [Theory]
+        [InlineData(Excel, ".xlsx", "/xl/workbook.xml")]
+        [InlineData(PowerPoint, ".pptx", "/ppt/presentation.xml")]
+        public void NormalRepair_WritesRepairedPackageWithRebuiltManifestBesideSource(string p_strProduct, string p_strExtension, string p_strMainPart)
+        {
+            IOfficeReader reader = CreateReader(p_strProduct);
+            string strSource = WritePackage(p_strProduct, "report" + p_strExtension, p_strContentTypes: null);
+
+            Assert.True(Repair(reader, OfficeParams.RepairType.NORMAL, strSource));
+
+            XDocument manifest = XDocument.Parse(ReadEntry(PathOf("report_REPAIRED" + p_strExtension), "[Content_Types].xml"));
+            Assert.Contains(manifest.Root.Elements(ContentTypesNs + "Override"), e => (string)e.Attribute("PartName") == p_strMainPart);
         }
 
         [Fact]

@@ -51,6 +51,21 @@ namespace OfficeRecovery.Tests
         }
 
         [Fact]
+        public void SaveFile_FileThatFailedToUnpackDoesNotTakeThePreviousFilesContent()
+        {
+            IOfficeReader reader = CreateReader(PowerPoint);
+            string strGarbage = PathOf("garbage.pptx");
+            File.WriteAllText(strGarbage, "plain text, no zip");
+            reader.RepairFile(new OfficeParams { RepairFileList = new System.Collections.Generic.List<string> { WritePackage(PowerPoint, "talk.pptx"), strGarbage }, RepairMode = OfficeParams.RepairType.ADVANCED });
+            OfficeFile failed = Files.Single(f => f.FilePath == strGarbage);
+
+            reader.SaveFile(new SaveFileParams { File = failed, DestinationPath = Folder });
+
+            string strSaved = PathOf("Repaired_garbage.pptx");
+            Assert.False(File.Exists(strSaved) && ReadEntry(strSaved, "ppt/presentation.xml") != null);
+        }
+
+        [Fact]
         public void GetFileForPreview_AddsCustomUIPartsAndTheirRelationships()
         {
             IOfficeReader reader = CreateReader(Excel);

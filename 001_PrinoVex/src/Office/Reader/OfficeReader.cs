@@ -386,11 +386,10 @@ namespace PrinoVex.Office.Reader
 
                 // The archive is extracted to a new folder named with a GUID under the temp path,
                 // so parallel readers and repeated runs never share a folder.
-                // m_strDeflatedOOXMLPath changes only when extraction reports success, so after a
-                // failure it still points at the previous file's folder.
+                // m_strDeflatedOOXMLPath names this file's own folder even when extraction fails,
+                // so a failed file never points at the previous file's folder.
+                m_strDeflatedOOXMLPath = strRepairedPath;
                 m_boolStatus = SysZipUtility.Decompress(SourcePath, strRepairedPath);
-                if (m_boolStatus == true)
-                    m_strDeflatedOOXMLPath = strRepairedPath;
 
                 // A StatusCode of 0 means no exception was thrown. It does not mean extraction
                 // succeeded; the return value carries that.
