@@ -10,9 +10,9 @@ namespace OfficeRecovery.Tests
 {
     public class OfficeReaderSaveTests : OfficePackages
     {
-        private OfficeFile RepairOne(IOfficeReader p_Reader, string p_strSource)
+        private OfficeFile RepairOne(IOfficeReader p_Reader, params string[] p_Sources)
         {
-            p_Reader.RepairFile(new OfficeParams { RepairFileList = new System.Collections.Generic.List<string> { p_strSource }, RepairMode = OfficeParams.RepairType.ADVANCED });
+            p_Reader.RepairFile(new OfficeParams { RepairFileList = p_Sources.ToList(), RepairMode = OfficeParams.RepairType.ADVANCED });
             return Files.Last();
         }
 
@@ -56,7 +56,7 @@ namespace OfficeRecovery.Tests
             IOfficeReader reader = CreateReader(PowerPoint);
             string strGarbage = PathOf("garbage.pptx");
             File.WriteAllText(strGarbage, "plain text, no zip");
-            reader.RepairFile(new OfficeParams { RepairFileList = new System.Collections.Generic.List<string> { WritePackage(PowerPoint, "talk.pptx"), strGarbage }, RepairMode = OfficeParams.RepairType.ADVANCED });
+            RepairOne(reader, WritePackage(PowerPoint, "talk.pptx"), strGarbage);
             OfficeFile failed = Files.Single(f => f.FilePath == strGarbage);
 
             reader.SaveFile(new SaveFileParams { File = failed, DestinationPath = Folder });
