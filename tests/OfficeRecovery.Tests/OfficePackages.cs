@@ -47,10 +47,10 @@ namespace OfficeRecovery.Tests
             return reader;
         }
 
-        /// <summary>Writes a package of the product's kind. contentTypes: null leaves [Content_Types].xml out.</summary>
-        public string WritePackage(string p_strProductName, string p_strName, string p_strContentTypes = "<Types", bool p_blnWithMainPart = true, string p_strMainPart = null)
+        /// <summary>Writes a package of the product's kind. contentTypes: null leaves [Content_Types].xml out; extra entries are (name, text) pairs.</summary>
+        public string WritePackage(string p_strProductName, string p_strName, string p_strContentTypes = "<Types", bool p_blnWithMainPart = true, string p_strMainPart = null, params string[] p_ExtraEntries)
         {
-            var entries = new List<string>();
+            var entries = new List<string>(p_ExtraEntries);
             if (p_strContentTypes != null)
                 entries.AddRange(new[] { "[Content_Types].xml", p_strContentTypes });
             if (p_strProductName == Word)
@@ -63,7 +63,9 @@ namespace OfficeRecovery.Tests
             {
                 entries.AddRange(new[] {
                     "_rels/.rels", Rels("xl/workbook.xml"),
-                    "xl/_rels/workbook.xml.rels", "<Relationships xmlns=\"" + RelsNs + "\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet\" Target=\"worksheets/sheet1.xml\"/></Relationships>",
+                    "xl/_rels/workbook.xml.rels", "<Relationships xmlns=\"" + RelsNs + "\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet\" Target=\"worksheets/sheet1.xml\"/>"
+                        + "<Relationship Id=\"rId2\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/image\" Target=\"media/image1.png\"/></Relationships>",
+                    "xl/media/image1.png", "png",
                     "xl/sharedStrings.xml", "<sst xmlns=\"" + MainNs + "\"><si><t>Recovered cell</t></si></sst>",
                     "xl/worksheets/sheet1.xml", "<worksheet xmlns=\"" + MainNs + "\"><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\"><v>42.5</v></c></row></sheetData></worksheet>" });
                 if (p_blnWithMainPart)

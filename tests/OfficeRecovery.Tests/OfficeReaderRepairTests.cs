@@ -28,7 +28,7 @@ namespace OfficeRecovery.Tests
         public void AdvancedRepair_Word_RebuildsMalformedManifestAndExtractsText()
         {
             IOfficeReader reader = CreateReader(Word);
-            string strSource = WritePackage(Word, "letter.docx");
+            string strSource = WritePackage(Word, "letter.docx", p_ExtraEntries: new[] { "word/people.xml", "<w15:people xmlns:w15=\"http://schemas.microsoft.com/office/word/2012/wordml\"/>" });
 
             Assert.True(Repair(reader, OfficeParams.RepairType.ADVANCED, strSource));
 
@@ -37,12 +37,13 @@ namespace OfficeRecovery.Tests
             Assert.True(file.RepairStatus);
             Assert.Equal(strSource, file.FilePath);
             AssertRebuiltManifest(file, "/word/document.xml", "application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml");
+            AssertRebuiltManifest(file, "/word/people.xml", "application/vnd.openxmlformats-officedocument.wordprocessingml.people+xml");
             Assert.Contains("Recovered wordsSecond paragraph", File.ReadAllText(file.ExtractedTextPath));
             Assert.Equal(100, Progress.Last().Pecentage);
         }
 
         [Fact]
-        public void AdvancedRepair_Excel_RebuildsMissingManifest()
+        public void AdvancedRepair_Excel_RebuildsMissingManifestAndFindsTheWorkbookMedia()
         {
             IOfficeReader reader = CreateReader(Excel);
             string strSource = WritePackage(Excel, "sales.xlsx", p_strContentTypes: null);
@@ -118,6 +119,7 @@ namespace OfficeRecovery.Tests
         }
 
         [Theory]
+        [InlineData(Word, ".docx", "/word/document.xml")]
         [InlineData(Excel, ".xlsx", "/xl/workbook.xml")]
         [InlineData(PowerPoint, ".pptx", "/ppt/presentation.xml")]
         public void NormalRepair_WritesRepairedPackageWithRebuiltManifestBesideSource(string p_strProduct, string p_strExtension, string p_strMainPart)

@@ -154,6 +154,7 @@ namespace PrinoVex.Office.Common
         internal const string LAYOUT = "/diagrams/layout";
         internal const string LAYOUT_ATTTRIBUTE = "application/vnd.openxmlformats-officedocument.drawingml.diagramLayout+xml";
         internal const string PEOPLE = "people.xml";
+        internal const string PEOPLE_ATTRIBUTES = "application/vnd.openxmlformats-officedocument.wordprocessingml.people+xml";
         internal const string COMMENTS = "comments.xml";
         internal const string COMMENTS_XML_ATTRIBUTES = "application/vnd.openxmlformats-officedocument.wordprocessingml.comments+xml";
         internal const string COMMENTS_IDS = "commentsIds.xml";

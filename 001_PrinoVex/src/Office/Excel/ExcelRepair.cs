@@ -240,8 +240,8 @@ namespace PrinoVex.Office.Excel
                     String[] strWorkSheetXMLFilePath = Directory.GetFiles(strSheetDataPath);
                     if (strWorkSheetXMLFilePath.Length > 0)
                     {
-                        // Success is set as soon as sheet files exist. It stays true even if the
-                        // rebuild below fails inside the swallowed catch.
+                        // Success is set as soon as sheet files exist. The catch below clears it
+                        // when the rebuild or the save fails.
                         boolSuccessfulrepair = true;
                         var objExcelApplication = new Microsoft.Office.Interop.Excel.Application();
                         Microsoft.Office.Interop.Excel.Workbook objWorkBook = objExcelApplication.Workbooks.Add();
@@ -296,14 +296,18 @@ namespace PrinoVex.Office.Excel
                         }
                         catch (Exception ex)
                         {
+                            boolSuccessfulrepair = false;
                         }
                         finally
                         {
-                            // The COM references are released in the finally block so the
-                            // spreadsheet process is not kept alive by this object when an
-                            // exception occurs.
+                            // The spreadsheet application is quit and the COM references are
+                            // released in the finally block, so no spreadsheet process is left
+                            // running, even when an exception occurs.
                             if (objExcelApplication != null)
+                            {
+                                objExcelApplication.Quit();
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(objExcelApplication);
+                            }
                             if (objWorkBook != null)
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(objWorkBook);
                             objExcelApplication = null;
@@ -913,16 +917,16 @@ namespace PrinoVex.Office.Excel
                         fileInfo.FullName.Contains(Common.CommonMembers.PRINTER_SETTINGS) ||
                         fileInfo.Extension.Equals(".vml"))
                     {
-                        // This break stops the scan of the rest of this directory's files, not
-                        // just this file. Subfolders are still visited.
+                        // An .xml file here gets no Default entry; the rest of this directory's
+                        // files are still scanned.
                         if (fileInfo.Name.Contains(".xml"))
-                            break;
+                            continue;
 
                         // oleObject files get no Default entry here.
                         if (fileInfo.Name.Contains("oleObject"))
                             continue;
                         {
-                            String strExtension = Path.GetExtension(fileInfo.FullName).Replace(".", "");
+                            String strExtension = Path.GetExtension(fileInfo.FullName).Replace(".", "").ToLower();
 
                             String activexOrPrinterSettingsTmpExt = String.Empty;
                             if (fileInfo.FullName.Contains(Common.CommonMembers.ACTIVE_X))

@@ -401,22 +401,19 @@ namespace PrinoVex.Office.Powerpoint {
                         file.FullName.Contains(CommonMembers.PRINTER_SETTINGS) || 
                         file.FullName.Contains(CommonMembers.THUMBNAIL_RELS) || 
                         file.Extension.Equals(".vml")) {
-                        // This is a break, not a continue: the first file in a matching folder
-                        // whose name contains ".xml" ends the scan of this folder's remaining
-                        // files. Subfolders are still visited by the loop below.
+                        // A file whose name contains ".xml" gets no Default entry here; the
+                        // folder's remaining files are still scanned.
                         if (file.Name.Contains(".xml")) {
-                            break;
+                            continue;
                         }
                         // Files whose names contain "oleObject" get no Default entry here and no
                         // Override either, because this branch always skips the else branch.
                         if (file.Name.Contains("oleObject")) {
                             continue;
                         }
-                        // The extension is taken without its dot and kept in its original case.
-                        // For example "image1.PNG" gives "PNG", which matches none of the
-                        // lower-case cases in WriteExtensionAttribute and is written with no
-                        // content type.
-                        string strCanonicalName = Path.GetExtension(file.FullName).Replace(".", "");
+                        // The extension is taken without its dot and in lower case, so
+                        // "image1.PNG" gives "png" and matches WriteExtensionAttribute's cases.
+                        string strCanonicalName = Path.GetExtension(file.FullName).Replace(".", "").ToLower();
                         string strAdditionalInfo = string.Empty;
                         if (file.FullName.Contains(CommonMembers.ACTIVE_X)) strAdditionalInfo = CommonMembers.ACTIVE_X;
                         else if (file.FullName.Contains(CommonMembers.PRINTER_SETTINGS)) strAdditionalInfo = CommonMembers.PRINTER_SETTINGS;

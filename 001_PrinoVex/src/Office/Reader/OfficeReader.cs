@@ -666,12 +666,16 @@ namespace PrinoVex.Office.Reader
             {
 
                 string strRelsPath = string.Empty;
+                string strDataFolder = CommonMembers.WORD_DATAFOLDER;
                 // The rels path is chosen only for Word and Excel. In any other mode it stays
                 // empty, and the reader would open the extraction folder itself.
                 if (Configuration.READER_MODE == ReaderModeEnum.ReaderMode.MSWord)
                     strRelsPath = CommonMembers.RELS_XML_PATH;
                 else if (Configuration.READER_MODE == ReaderModeEnum.ReaderMode.MSExcel)
+                {
                     strRelsPath = CommonMembers.XLS_RELS_XML_PATH;
+                    strDataFolder = CommonMembers.EXCEL_DATAFOLDER;
+                }
 
                 string strFilepath = m_strDeflatedOOXMLPath + Path.DirectorySeparatorChar + strRelsPath.Replace("/", "\\");
                 textReader = new XmlTextReader(strFilepath);
@@ -683,8 +687,8 @@ namespace PrinoVex.Office.Reader
                         string strKey = textReader.GetAttribute(CommonMembers.ID);
                         string strImagePath = textReader.GetAttribute(CommonMembers.TARGET).Replace("/", "\\");
                         // Only relationships whose target lies under the media folder are
-                        // collected. Their targets are resolved against the document data folder,
-                        // and a missing file raises MissingMediaResourceException.
+                        // collected. Their targets are resolved against the product's data folder
+                        // (word or xl), and a missing file raises MissingMediaResourceException.
                         if (strImagePath.Contains(CommonMembers.MEDIA))
                         {
                             // Hashtable.Add throws on a duplicate relationship Id, so a rels file
@@ -697,7 +701,7 @@ namespace PrinoVex.Office.Reader
 
                 foreach (string strMetaDataPath in arrImageFiles?.Values)
                 {
-                    string filePath = m_strDeflatedOOXMLPath + Path.DirectorySeparatorChar + CommonMembers.WORD_DATAFOLDER + Path.DirectorySeparatorChar + strMetaDataPath;
+                    string filePath = m_strDeflatedOOXMLPath + Path.DirectorySeparatorChar + strDataFolder + Path.DirectorySeparatorChar + strMetaDataPath;
                     if (!File.Exists(filePath))
                     {
                         throw new MissingMediaResourceException(strMetaDataPath, ExceptionMessages.MISSING_MEDIA);
@@ -715,6 +719,8 @@ namespace PrinoVex.Office.Reader
             }
             finally
             {
+                // An exception from the parse skips the Close above, so the file is released here.
+                textReader?.Close();
                 textReader = null;
                 arrImageFiles?.Clear();
                 arrImageFiles = null;
@@ -997,7 +1003,7 @@ namespace PrinoVex.Office.Reader
                 string strDestinationFile = p_objSaveParams.DestinationPath + Path.DirectorySeparatorChar + "Repaired_" + Path.GetFileName(objOfficeFile.FilePath);
                 int intSequence = 1;
                 int length = strDestinationFile.Length;
-                // Paths longer than 240 characters are trimmed to 239 characters before the
+                // Paths longer than 240 characters keep at most 239 characters before the
                 // extension, to stay below the Windows MAX_PATH limit of 260.
                 if (length > 240)
                 {
@@ -1006,7 +1012,7 @@ namespace PrinoVex.Office.Reader
                     {
                         String strExtension = Path.GetExtension(strDestinationFile);
                         strDestinationFile = strDestinationFile.Substring(0, strExtensionIndex);
-                        strDestinationFile = strDestinationFile.Substring(0, 239) + "." + strExtension;
+                        strDestinationFile = strDestinationFile.Substring(0, Math.Min(239, strDestinationFile.Length)) + strExtension;
                     }
                 }
                 // Retries with a numbered suffix until the name is free, so an existing file is

@@ -455,6 +455,8 @@ namespace PrinoVex.Office.Word
                     string tempData = "";
                     int tempDataLength = 0;
                     int readedlength;
+                    // One decoder for all chunks keeps a character whose bytes span two chunks whole.
+                    Decoder utf8Decoder = Encoding.UTF8.GetDecoder();
                     // Data is sized like the buffer and reset for every chunk. Each input byte
                     // adds at most one output byte, so tempDataLength never exceeds readedlength.
                     while ((readedlength = fStream.Read(buffer, 0, buffer.Length)) > 0)
@@ -512,7 +514,9 @@ namespace PrinoVex.Office.Word
                         {
                             // If decoding fails, tempData keeps its previous value. It was cleared
                             // at the end of the last chunk, so nothing is typed for this chunk.
-                            tempData = Encoding.UTF8.GetString(Data, 0, tempDataLength);
+                            char[] decodedChars = new char[utf8Decoder.GetCharCount(Data, 0, tempDataLength)];
+                            utf8Decoder.GetChars(Data, 0, tempDataLength, decodedChars, 0);
+                            tempData = new string(decodedChars);
                         }
                         catch (Exception ex)
                         {
@@ -664,13 +668,6 @@ namespace PrinoVex.Office.Word
 
                 if (IsOOXMLRepairSuccessful)
                 {
-                    ProcessStartInfo processInfo = new ProcessStartInfo();
-                    processInfo.FileName = m_strDeflatedOOXMLPath;
-                    processInfo.UseShellExecute = true;
-                    processInfo.Verb = "open";
-                    // Opens the unpacked folder through the shell's "open" verb.
-                    Process.Start(processInfo);
-
                     bool IsDocumentXmlFilePresent;
                     string tempDocXmlPath = m_strDeflatedOOXMLPath + Path.DirectorySeparatorChar + CommonMembers.WORD_DATAFOLDER;
                     bool IsContentTypeFilePresent = DoesFileExists(m_strDeflatedOOXMLPath, CommonMembers.CONTENT_TYPES_XML);
@@ -934,10 +931,10 @@ namespace PrinoVex.Office.Word
                         || tempFileInfo.FullName.Contains(CommonMembers.EMBEDDINGS)
                         || tempFileInfo.FullName.Contains(CommonMembers.ACTIVE_X))
                     {
-                        // An .xml file in such a folder stops the scan of the remaining files in
-                        // that same folder. Subfolders are still visited.
-                        if (tempFileInfo.Name.Contains(".xml")) break;
-                        string fileExtension = Path.GetExtension(tempFileInfo.FullName).Replace(".", "");
+                        // An .xml file in such a folder gets no Default entry; the remaining
+                        // files in that folder are still scanned.
+                        if (tempFileInfo.Name.Contains(".xml")) continue;
+                        string fileExtension = Path.GetExtension(tempFileInfo.FullName).Replace(".", "").ToLower();
                         string tempData = string.Empty;
                         //for Embedding
                         if (tempFileInfo.FullName.Contains(CommonMembers.ACTIVE_X))
@@ -1095,7 +1092,7 @@ namespace PrinoVex.Office.Word
                 }
                 else if (p_strCanonicalName.Contains(CommonMembers.PEOPLE))
                 {
-                    p_xmlWriter.WriteAttributeString(CommonMembers.CONTENT_TYPE_ATTRIBUTE, CommonMembers.COMMENTS_XML_ATTRIBUTES);
+                    p_xmlWriter.WriteAttributeString(CommonMembers.CONTENT_TYPE_ATTRIBUTE, CommonMembers.PEOPLE_ATTRIBUTES);
                 }
                 else if (p_strCanonicalName.Contains(CommonMembers.CUSTOM_XML))
                 {
