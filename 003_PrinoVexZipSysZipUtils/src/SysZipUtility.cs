@@ -165,6 +165,9 @@ namespace PrinoVex.Zip.SysZipUtils {
                 }
                 else if (p_Mode == Configuration.MODE.COMPRESS)
                 {
+                    // An existing folder as output gets the archive inside it, named after the source.
+                    if (Directory.Exists(p_strOutputDirectory))
+                        p_strOutputDirectory = Path.Combine(p_strOutputDirectory, Path.ChangeExtension(Path.GetFileName(p_strSourceFilePath), Common.ZIP_EXTENSION));
                     this.InitializeFileStreams(p_strOutputDirectory, p_strSourceFilePath);
 
                     m_strOutputPath = p_strOutputDirectory;
@@ -281,8 +284,8 @@ namespace PrinoVex.Zip.SysZipUtils {
                         Entry.LocalHeader = ReadLocalFileHeader();
                         Entry.LocalHeader.ZipLocalHeaderSignature = intSignature;
 
-                        //Need to seek because docx files are treated as zip only
-                        if (Entry.LocalHeader.FileName.Contains(".docx") || Entry.LocalHeader.FileName.Contains(".xlsx") || Entry.LocalHeader.FileName.Contains(".pptx"))
+                        //Need to seek because stored entries and docx files are treated as zip only
+                        if (Entry.LocalHeader.CompressionMethod == 0 || Entry.LocalHeader.FileName.Contains(".docx") || Entry.LocalHeader.FileName.Contains(".xlsx") || Entry.LocalHeader.FileName.Contains(".pptx"))
                         {
                             m_fileSource.Seek(Entry.LocalHeader.ExtraFieldLength, SeekOrigin.Current);
                             m_fileSource.Seek(Entry.LocalHeader.CompressedSize, SeekOrigin.Current);
@@ -971,7 +974,8 @@ namespace PrinoVex.Zip.SysZipUtils {
 
                 f_manualResetEvent.WaitOne();
 
-                _blnResult = true;
+                // A worker that stopped on an exception leaves entries unwritten in the list.
+                _blnResult = m_listZipEntries.Count == 0;
             }
             catch (Exception ex)
             {
@@ -1210,8 +1214,8 @@ namespace PrinoVex.Zip.SysZipUtils {
                     var buffer = new byte[p_zipEntry.LocalHeader.CompressedSize];
                     int intBytesRead;
                     intBytesRead = p_streamSourceArchive.Read(buffer, 0, p_zipEntry.LocalHeader.CompressedSize);
-                    if (intBytesRead > -1)
-                        p_streamOutput.Write(buffer, 0, buffer.Length);
+                    if (intBytesRead > 0)
+                        p_streamOutput.Write(buffer, 0, intBytesRead);
                 }
                 catch (ArgumentNullException ex)
                 {
@@ -1253,7 +1257,7 @@ namespace PrinoVex.Zip.SysZipUtils {
                 else 
                     intFolderOffset = m_strSourcePath.Length + (m_strSourcePath.EndsWith("\\") ? 0 : 1);
 
-                _blnResult = this.ProcessDirectory(m_strSourcePath, intFolderOffset);
+                _blnResult = this.IsSourceAFile(m_strSourcePath) ? this.WriteCompressedDataToFile(m_strSourcePath, intFolderOffset) : this.ProcessDirectory(m_strSourcePath, intFolderOffset);
             }
             catch (Exception ex)
             {
@@ -1266,7 +1270,9 @@ namespace PrinoVex.Zip.SysZipUtils {
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool ProcessDirectory(string p_strSourceDirectory , int p_intFolderNameOffset)
         {
+            // True once a file is written here or below; any file that fails makes the result false.
             bool _blnResult = false;
+            bool _blnFailed = false;
             try
             {
                 string[] strFiles = Directory.GetFiles(p_strSourceDirectory);
@@ -1278,7 +1284,10 @@ namespace PrinoVex.Zip.SysZipUtils {
                         if (StopCompress)
                             return false;
 
-                        _blnResult = this.WriteCompressedDataToFile(file, p_intFolderNameOffset);
+                        if (this.WriteCompressedDataToFile(file, p_intFolderNameOffset))
+                            _blnResult = true;
+                        else
+                            _blnFailed = true;
                     }
                 }
 
@@ -1287,7 +1296,11 @@ namespace PrinoVex.Zip.SysZipUtils {
                 {
                     if (StopCompress)
                         return false;
-                    this.ProcessDirectory(dir, p_intFolderNameOffset);
+                    // A subfolder without any file writes nothing, which is no failure.
+                    if (this.ProcessDirectory(dir, p_intFolderNameOffset))
+                        _blnResult = true;
+                    else if (Directory.EnumerateFiles(dir, "*", SearchOption.AllDirectories).Any())
+                        _blnFailed = true;
                 }
             }
 
@@ -1301,7 +1314,7 @@ namespace PrinoVex.Zip.SysZipUtils {
                 LogFile.Error(ex.Message);
                 LogFile.Error(ex.StackTrace);
             }
-            return _blnResult;
+            return _blnResult && !_blnFailed;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -1380,6 +1393,8 @@ namespace PrinoVex.Zip.SysZipUtils {
             }
             finally
             {
+                // Closes the archive stream and reader that the constructor opened.
+                ((IDisposable)zipUtility)?.Dispose();
                 zipUtility = null;
             }
 
@@ -1416,6 +1431,7 @@ namespace PrinoVex.Zip.SysZipUtils {
             }
             finally
             {
+                ((IDisposable)zipUtility)?.Dispose();
                 zipUtility = null;
             }
 

@@ -32,6 +32,21 @@ namespace OfficeRecovery.Tests
             Assert.True(SysZipUtility.Decompress(strArchive, strOutput));
 
             AssertEntriesWritten(strOutput);
+            // The archive is released once Decompress returns.
+            File.Open(strArchive, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+        }
+
+        [Fact]
+        public void Decompress_ReportsFailureWhenAnEntryStopsTheUnpacking()
+        {
+            string strArchive = WriteArchive("a.zip", "first.txt", "first", "second.txt", "second");
+            byte[] bytes = File.ReadAllBytes(strArchive);
+            // The first local header's extra field length becomes -32768, so its data lies before the archive's start.
+            bytes[28] = 0x00;
+            bytes[29] = 0x80;
+            File.WriteAllBytes(strArchive, bytes);
+
+            Assert.False(SysZipUtility.Decompress(strArchive, PathOf("out")));
         }
 
         [Fact]
@@ -66,6 +81,50 @@ namespace OfficeRecovery.Tests
             string strOutput = PathOf("out");
             Assert.True(SysZipUtility.Decompress(strRepacked, strOutput));
             AssertEntriesWritten(strOutput);
+        }
+
+        [Fact]
+        public void Compress_SingleFileBecomesTheOnlyEntry()
+        {
+            File.WriteAllText(PathOf("note.txt"), "single file");
+
+            Assert.True(SysZipUtility.Compress(PathOf("note.txt"), PathOf("note.zip")));
+
+            using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(PathOf("note.zip")))
+            {
+                ICSharpCode.SharpZipLib.Zip.ZipEntry entry = zip.Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>().Single();
+                Assert.EndsWith("note.txt", entry.Name);
+                Assert.Equal("single file", new StreamReader(zip.GetInputStream(entry)).ReadToEnd());
+            }
+        }
+
+        [Fact]
+        public void Compress_IntoAnExistingFolderWritesTheArchiveNamedAfterTheSource()
+        {
+            string strSource = PathOf("report");
+            Directory.CreateDirectory(strSource);
+            File.WriteAllText(Path.Combine(strSource, "a.txt"), "a");
+            Directory.CreateDirectory(PathOf("archives"));
+
+            Assert.True(SysZipUtility.Compress(strSource, PathOf("archives")));
+
+            Assert.True(File.Exists(PathOf(Path.Combine("archives", "report.zip"))));
+        }
+
+        [Fact]
+        public void Compress_ResultCountsTheFilesOfEverySubfolder()
+        {
+            string strSource = PathOf("src");
+            Directory.CreateDirectory(Path.Combine(strSource, "sub"));
+            File.WriteAllText(Path.Combine(strSource, "sub", "inner.txt"), "inner");
+
+            // A folder that holds files only in a subfolder is compressed.
+            Assert.True(SysZipUtility.Compress(strSource, PathOf("only-sub.zip")));
+
+            // A subfolder file that cannot be read fails the whole compression.
+            File.WriteAllText(Path.Combine(strSource, "top.txt"), "top");
+            using (File.Open(Path.Combine(strSource, "sub", "inner.txt"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                Assert.False(SysZipUtility.Compress(strSource, PathOf("locked.zip")));
         }
 
         [Fact]
