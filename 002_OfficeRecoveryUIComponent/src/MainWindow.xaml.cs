@@ -239,8 +239,9 @@ namespace OfficeRecoveryUIComponent
 
                 BackgroundWorker garbageCleanupWorker = new BackgroundWorker();
                 garbageCleanupWorker.DoWork += F_workerGarbageCleaner_DoWork;
+                // The program shuts down once the temporary folders are deleted, not before.
+                garbageCleanupWorker.RunWorkerCompleted += (worker, completedArgs) => System.Windows.Application.Current.Shutdown();
                 garbageCleanupWorker.RunWorkerAsync(MainWindow_ViewModel.MainWindow_VMInstance.FolderTree);
-                System.Windows.Application.Current.Shutdown();
             }
             else
             {

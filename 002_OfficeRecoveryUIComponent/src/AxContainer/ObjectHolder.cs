@@ -136,6 +136,7 @@ namespace OfficeRecoveryUIComponent.AxContainer
                 GetWindowThreadProcessId(m_ptrExcelHandle, out processId);
                 // The process id is taken from the window's owner so the Close methods can wait
                 // for or kill exactly this Office process.
+                SpawnedProcess?.Dispose();
                 SpawnedProcess = Process.GetProcessById(processId);
 
                 // Marks the instance as ready, so OpenWorkbook skips Initialize until a Close
@@ -150,6 +151,7 @@ namespace OfficeRecoveryUIComponent.AxContainer
                 m_ptrPptHandle = new IntPtr(MsPowerPointInstance.HWND);
                 int processId = 0;
                 GetWindowThreadProcessId(m_ptrPptHandle, out processId);
+                SpawnedProcess?.Dispose();
                 SpawnedProcess = Process.GetProcessById(processId);
                 m_boolInitialized = true;
             }
@@ -168,6 +170,7 @@ namespace OfficeRecoveryUIComponent.AxContainer
 
                 int processId = 0;
                 GetWindowThreadProcessId(m_ptrWordHandle, out processId);
+                SpawnedProcess?.Dispose();
                 SpawnedProcess = Process.GetProcessById(processId);
                 m_boolInitialized = true;
             }
@@ -237,7 +240,8 @@ namespace OfficeRecoveryUIComponent.AxContainer
                     f_intLngStyle &= ~0x00010000; // removes maximize button.
                     f_intLngStyle &= ~0x00040000; // removes sizable border
                     SetWindowLong(f_ptrMsOfficeHandle, (int)GWL.STYLE, (int)f_intLngStyle);
-                    EnableMenuItem(GetSystemMenu(f_ptrMsOfficeHandle, false), 0xF020, 0x00000020);
+                    // Greys out the system menu's Minimize item (SC_MINIMIZE, MF_GRAYED).
+                    EnableMenuItem(GetSystemMenu(f_ptrMsOfficeHandle, false), 0xF020, 0x00000001);
                     // The window is sized to the control's current Width and Height; later size
                     // changes are applied by ObjectHolder_Resize.
                     SetWindowPos(f_ptrMsOfficeHandle, new IntPtr(0), 0, 0, Width, Height, 0x0020);

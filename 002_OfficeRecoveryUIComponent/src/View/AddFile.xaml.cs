@@ -134,8 +134,8 @@ private void cbxSelectAll_Unchecked(object sender, RoutedEventArgs e)
 }
 
 /// <summary>
-/// Scans rows in order and stops at the first unselected one, so rows after it keep their previous
-/// IsMasterChecked value.
+/// Scans every row: each row's IsMasterChecked follows its own Select, and the shared master status
+/// is true only while every row is selected.
 /// </summary>
 private void cbxItemChecked(object sender, RoutedEventArgs e)
 {
@@ -143,7 +143,7 @@ private void cbxItemChecked(object sender, RoutedEventArgs e)
 	{
 		AddFile_ViewModel addFile_ViewModel = (AddFile_ViewModel)base.DataContext;
 		List<FileInfoDataModel> fileList = addFile_ViewModel.FileList;
-		// With an empty list nothing changes, including the shared master status.
+		AddFile_ViewModel.s_MasterCheckBoxStatus = true;
 		foreach (FileInfoDataModel current in fileList)
 		{
 			if (current.Select)
@@ -153,10 +153,7 @@ private void cbxItemChecked(object sender, RoutedEventArgs e)
 			else
 			{
 				current.IsMasterChecked = false;
-				// The shared status is only ever cleared here, never set back to true, even when
-				// every row becomes selected again.
 				AddFile_ViewModel.s_MasterCheckBoxStatus = false;
-				break;
 			}
 		}
 	}
