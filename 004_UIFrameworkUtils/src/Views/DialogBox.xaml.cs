@@ -24,8 +24,7 @@ namespace UIFrameworkUtils.Views
 
         private DialogBox_ViewModel m_DialogBox_ViewModel;
         /// <summary>
-        /// Set only by ShowAlert; the button handler writes DialogResult to this instance rather
-        /// than to the window that raised the click.
+        /// The box most recently shown by ShowAlert.
         /// </summary>
         private static DialogBox m_boxObject;
         private DialogBox_ViewModel Box_Model
@@ -128,12 +127,14 @@ namespace UIFrameworkUtils.Views
             try
             {
                 m_boxObject = new DialogBox(p_strMessage, p_boxParams, p_strAccentColor, p_strTextColor, p_strProductName, p_strBuyLink);
-                m_boxObject.ShowDialog();
-                if(m_boxObject.DialogResult == true)
+                // The result is taken from this box's own ShowDialog, so a box opened meanwhile
+                // by another ShowAlert cannot answer for it.
+                bool? boxResult = m_boxObject.ShowDialog();
+                if(boxResult == true)
                 {
                      w_blnUserConcent = true;
                 }
-                else if(m_boxObject.DialogResult == false)
+                else if(boxResult == false)
                 {
                     w_blnUserConcent = false;
                 }
@@ -173,6 +174,12 @@ namespace UIFrameworkUtils.Views
                         Box_Model.AcceptButtonMessage = "Yes";
                         Box_Model.RejectButtonMessage = "No";
 
+                        break;
+                    case DialogBoxType.CANCEL:
+                        Box_Model.RejectButtonMessage = "Cancel";
+                        // With a single button, Cancel keeps its right-hand column; Hidden keeps
+                        // OK's layout slot.
+                        btn_OkayButton.Visibility = Visibility.Hidden;
                         break;
                 }
             }
@@ -248,11 +255,11 @@ namespace UIFrameworkUtils.Views
             // "false" set in the XAML.
             if(btn.Tag.ToString()== "true")
             {
-                m_boxObject.DialogResult = true;
+                this.DialogResult = true;
             }
             else if (btn.Tag.ToString() == "false")
             {
-                m_boxObject.DialogResult = false;
+                this.DialogResult = false;
             }
            
                     
