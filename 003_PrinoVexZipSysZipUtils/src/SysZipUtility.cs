@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using log4net;
 using log4net.Config;
@@ -66,9 +65,7 @@ namespace PrinoVex.Zip.SysZipUtils {
         public static bool StopCompress { get; set; } = false;
         public static SysZipUtility ZipUtils
         {
-            [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get; 
-            [MethodImplAttribute(MethodImplOptions.NoInlining)]
             set; 
         }
 
@@ -78,7 +75,6 @@ namespace PrinoVex.Zip.SysZipUtils {
         private static readonly ILog LogFile = LogManager.GetLogger(typeof(SysZipUtility));
 
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private SysZipUtility(Configuration.MODE p_Mode, string p_strSourceFilePath)
         {
             //Initialization
@@ -136,7 +132,6 @@ namespace PrinoVex.Zip.SysZipUtils {
 
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private SysZipUtility(Configuration.MODE p_Mode , string p_strSourceFilePath , string p_strOutputDirectory)
         {
             //Initialization
@@ -190,7 +185,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             }
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void InitializeFileStreams(string p_strSourcePath)
         {
             try
@@ -231,7 +225,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool StartDecompressionSequence()
         {
             bool _blnReturnResult = false;
@@ -260,7 +253,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnReturnResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void SalvageEntriesFromArchive(ref List<ZipEntry> p_listZipEntries)
         {
             try
@@ -314,7 +306,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             }
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private ZipLocalHeader ReadLocalFileHeader()
         {
 
@@ -350,7 +341,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return LocalHeader;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool ReadMetaDataFromArchive(ref List<ZipEntry> p_listZipEntries)
         {
             bool _blnResult = false;
@@ -385,7 +375,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool VerifyIntegrityOfArchive(List<CentralDirectoryFileHeader> p_listCDRecords, List<ZipEntry> p_listLocalHeaders, out List<CentralDirectoryFileHeader> p_listMissingLocalHeaders)
         {
             bool _blnResult = false;
@@ -443,7 +432,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool IsMetaDataConsistent(ZipLocalHeader p_ZipEntry, CentralDirectoryFileHeader p_CDRecord)
         {
             bool _blnResult = false;
@@ -470,7 +458,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool CreateEntriesForMissingLocalHeaders(ref List<ZipEntry> p_listLocalHeaders, ref List<CentralDirectoryFileHeader> p_listMissingLocalHeaders)
         {
             bool _blnResult = false;
@@ -501,7 +488,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private ZipEntry ReadCorruptedLocalHeaders(long f_longOffset)
         {
             ZipEntry Entry = new ZipEntry();
@@ -548,7 +534,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return Entry;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool ReadLocalFileHeadersFromArchive(ref List<ZipEntry> p_listZipEntries)
         {
             bool _blnResult = false;
@@ -622,7 +607,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool IsArchiveCorrupt()
         {
             bool _blnResult = false;
@@ -645,7 +629,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool ValidatePKSignatureAtArchiveStart()
         {
             bool bln_Result = false;
@@ -680,7 +663,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return bln_Result;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool GenerateFileListingsFromCentralDirectory( ref List<CentralDirectoryFileHeader> p_listCentralDirectoryEntries)
         {
             bool _blnResult = false;
@@ -708,7 +690,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool IsCentralDirectoryPresent()
         {
             bool _blnResult = false;
@@ -742,7 +723,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private EndOfCentralDirectoryRecord ReadEndOfCentralDirectoryRecord()
         {
             EndOfCentralDirectoryRecord _Record = null;
@@ -791,7 +771,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _Record;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private List<CentralDirectoryFileHeader> ReadCentralDirectory( int p_intOffsetToCD , Int16 p_shortTotalNumberOfRecords)
         {
             List<CentralDirectoryFileHeader> _FileHeaders = new List<CentralDirectoryFileHeader>();
@@ -877,7 +856,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _FileHeaders;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool IsCentralDirectoryFileHeader(int p_intMagicNumber)
         {
             bool _blnResult = false;
@@ -887,7 +865,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void InitializeFileStreams(string m_strOutputPath , string p_strSourceFilePath)
         {
             try
@@ -911,7 +888,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             }
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool IsSourceAFile(string p_strSource)
         {
             bool _bln_Result = false;
@@ -930,7 +906,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _bln_Result;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool StartCompressionSequence()
         {
             bool blnResult = false;
@@ -950,7 +925,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return blnResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool DecompressData(ref List<ZipEntry> p_ZipEntries)
         {
             bool _blnResult = false;
@@ -986,7 +960,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public void StartUnzipping()
         {
             try
@@ -1045,7 +1018,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             }
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void GetOutputStream(ref FileStream p_streamSourceArchive, ref DeflateStream p_deflateSource, ref FileStream p_streamOutput , ref ZipEntry p_Entry)
         {
             try
@@ -1082,7 +1054,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             }
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void GetOutputStream(ref FileStream p_streamSourceArchive , ref FileStream p_streamOutput , ref ZipEntry p_Entry)
         {
             try
@@ -1119,7 +1090,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             }
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private string GetEntryOutputPath(string p_strEntryName)
         {
             string strBasePath = Path.GetFullPath(m_strOutputPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
@@ -1131,7 +1101,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return strFullPath;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void WriteDataToDestinationInChunks(ref FileStream p_streamSourceArchive, ref DeflateStream p_deflateSource, ref FileStream p_streamOutput , ZipEntry p_zipEntry)
         {
             p_streamSourceArchive.Seek(p_zipEntry.OffsetInArchive, SeekOrigin.Begin);
@@ -1161,7 +1130,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             }
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void WriteDataToDestination(ref FileStream p_streamSourceArchive, ref DeflateStream p_deflateSource, ref FileStream p_streamOutput, ZipEntry p_zipEntry)
         {
             try
@@ -1201,7 +1169,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             }
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void WriteDataToDestination(ref FileStream p_streamSourceArchive , ref FileStream p_streamOutput , ZipEntry p_zipEntry)
         {
             try
@@ -1245,7 +1212,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             }
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool CompressData(string m_strSourcePath)
         {
             bool _blnResult = false;
@@ -1267,7 +1233,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool ProcessDirectory(string p_strSourceDirectory , int p_intFolderNameOffset)
         {
             // True once a file is written here or below; any file that fails makes the result false.
@@ -1317,7 +1282,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnResult && !_blnFailed;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool WriteCompressedDataToFile(string p_strSourcePath , int p_intFolderOffset)
         {
             bool _blnResult = false;
@@ -1359,7 +1323,6 @@ namespace PrinoVex.Zip.SysZipUtils {
 
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static bool Decompress(string p_strSourceArchivePath)
         {
             bool _blnResult = false;
@@ -1402,7 +1365,6 @@ namespace PrinoVex.Zip.SysZipUtils {
 
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static bool Decompress(string p_strSourceArchivePath , string p_strOutputDirectory)
         {
             bool _blnResult = false;
@@ -1439,7 +1401,6 @@ namespace PrinoVex.Zip.SysZipUtils {
 
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static bool Compress(string p_strSource )
         {
             bool _blnResult = false;
@@ -1471,7 +1432,6 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static bool Compress(string p_strSource , string p_strOutputDirectory)
         {
             bool _blnResult = false;
@@ -1501,20 +1461,17 @@ namespace PrinoVex.Zip.SysZipUtils {
         }
 
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public bool DecompressArchive(string p_strSourceArchivePath)
         {
             return Decompress(p_strSourceArchivePath);
 
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public bool DecompressArchive(string p_strSourceArchivePath , string p_strOutputArchivePath)
         {
             return Decompress(p_strSourceArchivePath , p_strOutputArchivePath);
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void OnProgressUpdate(int p_percentage)
         {
             eProgressPercent?.Invoke(p_percentage);
@@ -1525,7 +1482,6 @@ namespace PrinoVex.Zip.SysZipUtils {
 
         private bool disposedValue;
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         protected virtual void Dispose(bool disposing)
         {
             if (!this.disposedValue)
@@ -1550,12 +1506,10 @@ namespace PrinoVex.Zip.SysZipUtils {
             this.disposedValue = true;
         }
         
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         ~SysZipUtility() {
             this.Dispose(false);
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         void IDisposable.Dispose()
         {
             this.Dispose(true);

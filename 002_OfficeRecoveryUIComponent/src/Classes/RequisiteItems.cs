@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 
 namespace OfficeRecoveryUIComponent.Classes
 {
@@ -8,18 +7,17 @@ namespace OfficeRecoveryUIComponent.Classes
     /// </summary>
     class RequisiteItems
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public RequisiteItems()
         {
         }
 
-        public string TaskItem { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] set; }
+        public string TaskItem { get; set; }
 
-        public bool Status { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] set; }
+        public bool Status { get; set; }
 
         /// <summary>
         /// Description is a bool, not text, despite the name.
         /// </summary>
-        public bool Description { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] set; }
+        public bool Description { get; set; }
     }
 }

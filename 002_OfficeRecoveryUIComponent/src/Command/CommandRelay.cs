@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Windows.Input;
 
 namespace OfficeRecoveryUIComponent.Command
@@ -18,7 +17,6 @@ namespace OfficeRecoveryUIComponent.Command
         /// </summary>
         /// <param name="p_execute">delegate execute</param>
         /// <param name="p_canExecute">delegate canExecute</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CommandRelay(Action<object> p_execute, Func<object, bool> p_canExecute = null)
         {
             m_actionExecute = p_execute;
@@ -32,8 +30,8 @@ namespace OfficeRecoveryUIComponent.Command
         {
             // Tying to CommandManager.RequerySuggested lets WPF re-query CanExecute on its own
             // input events without this class raising anything.
-            [MethodImpl(MethodImplOptions.NoInlining)] add { CommandManager.RequerySuggested += value; }
-            [MethodImpl(MethodImplOptions.NoInlining)] remove { CommandManager.RequerySuggested -= value; }
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
         }
 
         /// <summary>
@@ -41,7 +39,6 @@ namespace OfficeRecoveryUIComponent.Command
         /// </summary>
         /// <param name="p_objParameter">Object Parameter</param>
         /// <returns>boolean</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool CanExecute(object p_objParameter)
         {
             // With no predicate given, the command is always enabled.
@@ -52,7 +49,6 @@ namespace OfficeRecoveryUIComponent.Command
         /// Execute the command action.
         /// </summary>
         /// <param name="p_objParameter">Object Parameter</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Execute(object p_objParameter)
         {
             // No null check: a relay built with a null execute delegate throws when invoked.

@@ -1,5 +1,4 @@
 namespace UIFrameworkUtils.Properties {
-    using System.Runtime.CompilerServices;
     
     
     /// <summary>
@@ -17,8 +16,7 @@ namespace UIFrameworkUtils.Properties {
         
         private static global::System.Globalization.CultureInfo resourceCulture;
         
-        [MethodImpl(MethodImplOptions.NoInlining)]
-internal Resources() {
+        internal Resources() {
         }
         
         /// <summary>
@@ -26,8 +24,7 @@ internal Resources() {
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
         internal static global::System.Resources.ResourceManager ResourceManager {
-            [MethodImpl(MethodImplOptions.NoInlining)]
-get {
+            get {
                 if (ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("UIFrameworkUtils.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
@@ -42,12 +39,10 @@ get {
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
         internal static global::System.Globalization.CultureInfo Culture {
-            [MethodImpl(MethodImplOptions.NoInlining)]
-get {
+            get {
                 return resourceCulture;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
-set {
+            set {
                 resourceCulture = value;
             }
         }

@@ -8,14 +8,12 @@ namespace UIFrameworkUtils.Properties {
         private static Settings defaultInstance;
         
         public static Settings Default {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-get {
+            get {
                 return defaultInstance;
             }
         }
         
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-public Settings() {
+        public Settings() {
         }
         
         static Settings() {

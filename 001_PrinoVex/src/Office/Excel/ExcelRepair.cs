@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Runtime.Remoting.Messaging;
 using System.Xml;
 using Worksheet = Microsoft.Office.Interop.Excel.Worksheet;
@@ -20,7 +19,6 @@ namespace PrinoVex.Office.Excel
 {
     internal class ExcelRepair : OfficeReader, IDisposable
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ExcelRepair(String Key)
             : base(Key)
         {
@@ -33,7 +31,6 @@ namespace PrinoVex.Office.Excel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         ~ExcelRepair()
         {
             Dispose(false);
@@ -41,7 +38,6 @@ namespace PrinoVex.Office.Excel
 
         #region Overriden Methods
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override Boolean AdvancedRepair(List<String> p_listFileToRepair, Boolean p_boolTextExtractMode)
         {
             Boolean boolReturnValue = false;
@@ -155,7 +151,6 @@ namespace PrinoVex.Office.Excel
         /// Repairs each OOXML file through the advanced repair sequence and writes the repaired
         /// package beside the source. Returns the result for the last file only.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override Boolean NormalRepair(List<String> p_listFileToRepair)
         {
             Boolean boolReturnValue = false;
@@ -193,7 +188,6 @@ namespace PrinoVex.Office.Excel
             return boolReturnValue;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override Boolean RepairFileAsRaw(IOffice.OfficeFile f_objFile, String destinationPath)
         {
             String xlsDestinationLoc = destinationPath;
@@ -323,7 +317,6 @@ namespace PrinoVex.Office.Excel
             return boolSuccessfulrepair;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Dictionary<string, string> GetWorkSheetNameCollection(string strWorkBookXmlPath, string strWorkBookXmlRelsPath)
         {
             Dictionary<String, String> sheetListFromWorkbook = null;
@@ -340,7 +333,6 @@ namespace PrinoVex.Office.Excel
             return worksheetDict;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReadSharedStringXML(out List<string> sharedStringList, String filePath)
         {
             sharedStringList = new List<string>();
@@ -381,7 +373,6 @@ namespace PrinoVex.Office.Excel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReadWorkBookXML(out Dictionary<string, string> sheetListFromWorkbook, String filePath)
         {
             //keyValue is r:id in sheets node,value is workbook name 
@@ -428,7 +419,6 @@ namespace PrinoVex.Office.Excel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReadWorkBookXMLRels(out Dictionary<string, string> sheetListFromWorkbookRels, String strWorkBookXmlPath)
         {
             sheetListFromWorkbookRels = new Dictionary<string, string>();
@@ -485,7 +475,6 @@ namespace PrinoVex.Office.Excel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void WriteSheetInXLSXFile(ref List<String> sharedStringList, ref Worksheet worksheet, String sheetXMLPath)
         {
 
@@ -548,7 +537,6 @@ namespace PrinoVex.Office.Excel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private String GetWorkSheetName(Dictionary<string, string> sheetNamesDictionary, String sheetXMLPath)
         {
             // Takes the file name after the last backslash and then the part before its first dot.
@@ -560,7 +548,6 @@ namespace PrinoVex.Office.Excel
             return workSheetName;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private int[] DecodeCellReference(String cellReference)
         {
             if (string.IsNullOrEmpty(cellReference))
@@ -594,7 +581,6 @@ namespace PrinoVex.Office.Excel
             return returnValue;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private IOffice.OfficeFolder CreateRootFolder(String p_strRootFolderName)
         {
             IOffice.OfficeFolder tempfolder = new IOffice.OfficeFolder();
@@ -616,7 +602,6 @@ namespace PrinoVex.Office.Excel
             return (tempfolder);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Boolean RunOOXMLAdvancedRepairSequence(ref IOffice.OfficeFile p_objOfficeFile)
         {
             Boolean boolReturnValue = false;
@@ -758,7 +743,6 @@ namespace PrinoVex.Office.Excel
             return (boolReturnValue);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ConstructRelsXml()
         {
             try
@@ -777,7 +761,6 @@ namespace PrinoVex.Office.Excel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private XmlTextWriter CreateRelsXml(String p_strTemporaryLocation)
         {
             XmlTextWriter objXmlWriter = null;
@@ -806,7 +789,6 @@ namespace PrinoVex.Office.Excel
             return (objXmlWriter);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void WriteDataToRelsXml(ref XmlTextWriter p_xmlWriter)
         {
             try
@@ -844,7 +826,6 @@ namespace PrinoVex.Office.Excel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ConstructContentTypeXml()
         {
             try
@@ -865,7 +846,6 @@ namespace PrinoVex.Office.Excel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void WriteDataToContentTypeXml(ref XmlTextWriter p_xmlWriter)
         {
             try
@@ -904,7 +884,6 @@ namespace PrinoVex.Office.Excel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void TailorContentTypeXml(ref XmlTextWriter p_xmlWriter, DirectoryInfo p_dirInfo, ref List<String> p_listRegisteredExtensions)
         {
             try
@@ -990,7 +969,6 @@ namespace PrinoVex.Office.Excel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void WriteExtensionAttribute(String p_strCanonicalName, String p_strAdditionalInfo, ref XmlTextWriter p_xmlWriter)
         {
             try
@@ -1085,7 +1063,6 @@ namespace PrinoVex.Office.Excel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void WritePartnameAttribute(String p_strCanonicalName, ref XmlTextWriter p_xmlWriter)
         {
             try
@@ -1158,7 +1135,6 @@ namespace PrinoVex.Office.Excel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void ParseManifests()
         {
             try

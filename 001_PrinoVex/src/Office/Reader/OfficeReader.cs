@@ -90,12 +90,10 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         public string SourcePath
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return m_SourcePath;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 m_SourcePath = value;
@@ -107,12 +105,10 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         public string ReaderID
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return m_strReaderID;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 m_strReaderID = value;
@@ -124,12 +120,10 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         public List<String> FilesToRepair
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return m_listSupportedFiles;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 m_listSupportedFiles = value;
@@ -228,7 +222,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_strSource">File Path to be checked.</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string IsFileSupportedForRepair(string p_strSource)
         {
             string strFilePath = string.Empty;
@@ -268,7 +261,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_strSource">File Path to be verified.</param>
         /// <returns>True if File is a File, False if File is a Folder</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsSourceAFile(string p_strSource)
         {
             bool m_boolStatus = false;
@@ -300,7 +292,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_listFiles">List Object to which the List of Files is to be added to.</param>
         /// <param name="p_strSource">Source Directory Path of the File.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void GenerateFileListingFromDirectory(ref List<string> p_listFiles, string p_strSource)
         {
             try
@@ -335,7 +326,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_strFileFormat">Path of the File to be checked</param>
         /// <returns>Format Type of the File Specified.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected FileFormatType DetermineFileFormatSpecification(string p_strFileFormat)
         {
             string strExtension = Path.GetExtension(p_strFileFormat).Replace(".", "").ToLower();
@@ -369,7 +359,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="StatusCode">0 on Success, -1 if an error occurred</param>
         /// <returns>True if Deflating of the OOXML File succeeds, false if files gets corrupt.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected bool DeflateOOXMLFile(out int StatusCode)
         {
             bool m_boolStatus = false;
@@ -409,7 +398,6 @@ namespace PrinoVex.Office.Reader
             return m_boolStatus;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SysZipUtility_DeflateProgressChanged(int p_Progress)
         {
             OnProgressUpdate(new ProgressUpdateEventArgs()
@@ -425,7 +413,6 @@ namespace PrinoVex.Office.Reader
         /// <param name="p_strDataPath">Folder in which to Find the file.</param>
         /// <param name="p_strFileName">File to be searched.</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected bool DoesFileExists(string p_strDataPath, string p_strFileName)
         {
             bool m_boolIsPresent = false;
@@ -472,7 +459,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_strDataPath">Folder in which the [Content_Types].xml file is to be created.</param>
         /// <returns>XmlTextWriter object to construct the [Content_Types].xml file. Returns null if the file could not be created.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected XmlTextWriter CreateContentTypexml(string p_strDataPath)
         {
             XmlTextWriter m_objTextWriter = null;
@@ -501,7 +487,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_strFileName">File Name to be converted.</param>
         /// <returns>String with / instead of \.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected string GetFileEntry(string p_strFileName)
         {
             string strFileNameEntry = p_strFileName;
@@ -521,7 +506,6 @@ namespace PrinoVex.Office.Reader
         /// <param name="p_strPath">Path to the XML file to be checked.</param>
         /// <param name="p_strFileName">XML File to checked.</param>
         /// <returns>True if XML file is corrupted else false.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected bool IsXmlCorrupt(string p_strPath, string p_strFileName)
         {
             bool m_boolStatus = false;
@@ -559,7 +543,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_strFilePath">XML File to checked.</param>
         /// <returns>True if XML file is corrupted else false.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected bool IsXmlCorrupt(string p_strFilePath)
         {
             bool m_boolStatus = false;
@@ -589,7 +572,6 @@ namespace PrinoVex.Office.Reader
         /// <summary>
         /// Parses The [Content-Types].Xml file to check For corruption post deflating process.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void ParseContentTypesXml()
         {
             ArrayList arrOverridenPartNames = new ArrayList();
@@ -657,7 +639,6 @@ namespace PrinoVex.Office.Reader
         /// <summary>
         /// Parses the word\rels.xml for completeness of the file system post deflating process.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void ParseRelsXml()
         {
             Hashtable arrImageFiles = new Hashtable();
@@ -732,7 +713,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_objOfficeFile">Object of the Microsoft Office File that needs to be Deflated.</param>
         /// <returns>True if the Compression Operation Succeeded. False if Compression failed.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected bool ConstructOOXMLFile(OfficeFile p_objOfficeFile)
         {
             bool m_boolStatus = false;
@@ -765,7 +745,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_ArchivePath">Path to Search the XML files into.</param>
         /// <param name="p_listCorruptedFiles">Stores the List of XML Files that were found to be corrupted.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void CheckAllManifestsForCorruption(DirectoryInfo p_ArchivePath, ref List<string> p_listCorruptedFiles)
         {
             try
@@ -811,7 +790,6 @@ namespace PrinoVex.Office.Reader
         /// Gets the list of files that needs to be Repaired from the Source Path that was specified in the property SourcePath.
         /// </summary>
         /// <param name="p_strFilePath">File or Folder Path of the Source Files</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void GetListOfFilesAtSource(string p_strFilePath)
         {
             try
@@ -879,7 +857,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_paramOffice">Object with encapsulated information for repair process.</param>
         /// <returns>True if the repair was successful else False.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool RepairFile(OfficeParams p_paramOffice)
         {
             bool m_Status = false;
@@ -903,7 +880,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="filePath">Repaired File Path</param>
         /// <returns>True if the repaired file is healthy, else false.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsRecoveredFileHealthy(string filePath)
         {
             if (File.Exists(filePath))
@@ -990,7 +966,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_objSaveParams">Save File params</param>
         /// <returns>True if the saving process succeeded else false.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool SaveFile(SaveFileParams p_objSaveParams)
         {
             bool m_Status = false;
@@ -1149,7 +1124,6 @@ namespace PrinoVex.Office.Reader
         /// <summary>
         /// Function to stop the Repair Operation.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StopRepair()
         {
             // This sets a static flag on the zip utility, so it stops extraction for every reader
@@ -1161,7 +1135,6 @@ namespace PrinoVex.Office.Reader
         /// <summary>
         /// Function to stop the Save Operation.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StopExport()
         {
             // This is also a static flag; SaveFile and GetFileForPreview clear it when they start.
@@ -1172,7 +1145,6 @@ namespace PrinoVex.Office.Reader
         /// <summary>
         /// Function to stop the Preview Operation.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StopPreview()
         {
             StopPreviewProcess = true;
@@ -1183,7 +1155,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_objOfficeFile">Object File for which the Repaired File needs to be packaged.</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetFileForPreview(OfficeFile p_objOfficeFile)
         {
             bool m_Status = false;
@@ -1247,7 +1218,6 @@ namespace PrinoVex.Office.Reader
             return m_Status;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetFileExtension()
         {
             string strFileFormat = string.Empty;
@@ -1274,7 +1244,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_strFileMetadata">File metadata folder path after SysZipUtility deflates the repaired MSWord document</param>
         /// <param name="p_strModifiedPreviewData">Output parameter after new custom ui scripts are injected to the deflated files</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ApplyCustomUIToDocument(string p_strFileMetadata, out string p_strModifiedPreviewData)
         {
             p_strModifiedPreviewData = string.Empty;
@@ -1309,7 +1278,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_strSource">Folder to be copied.</param>
         /// <param name="p_strDestination">Folder to which the contents are copied.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CloneDirectory(string p_strSource, string p_strDestination)
         {
             try
@@ -1376,7 +1344,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_strCustomUIFolder">Folder in which the files are to be added to.</param>
         /// <returns>True if the injection process was a success else False.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool InjectXmlExtensibilityScripts(string p_strCustomUIFolder)
         {
             try
@@ -1417,7 +1384,6 @@ namespace PrinoVex.Office.Reader
         /// </summary>
         /// <param name="p_strParentFolder">Destination Folder for Custom UI</param>
         /// <returns>Path of the CustomUI Folder</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string CreateCustomUIFolder(string p_strParentFolder)
         {
             string m_strCustomUIFolder = string.Empty;
@@ -1444,7 +1410,6 @@ namespace PrinoVex.Office.Reader
         /// Modifies the _rels.rels File present in the temporary folder to support the Extensibility Scripts added to the file.
         /// </summary>
         /// <param name="p_strParentFolder">Parent Folder in which the _rels folder is present.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ModifyRelsFile(string p_strParentFolder)
         {
             try
@@ -1483,7 +1448,6 @@ namespace PrinoVex.Office.Reader
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void OnFileFound(OfficeFile p_objOfficeFile)
         {
             // The handler is invoked on the calling thread. An exception it throws propagates into
@@ -1492,14 +1456,12 @@ namespace PrinoVex.Office.Reader
                 eventFileFound(p_objOfficeFile);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void OnFolderFound(OfficeFolder p_objOfficeFolder)
         {
             if (eventFolderFound != null)
                 eventFolderFound(p_objOfficeFolder);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void OnProgressUpdate(ProgressUpdateEventArgs p_args)
         {
             if (eventProgress != null)

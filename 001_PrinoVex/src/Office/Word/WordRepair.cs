@@ -16,7 +16,6 @@ namespace PrinoVex.Office.Word
 {
     internal class WordRepair : OfficeReader, IDisposable
     {
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public WordRepair(string Key) : base(Key)
         {
             try
@@ -31,7 +30,6 @@ namespace PrinoVex.Office.Word
         /// <summary>
         /// destructor
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         ~WordRepair()
         {
             // Finalizer path. Dispose is called with false, so only unmanaged cleanup applies
@@ -43,7 +41,6 @@ namespace PrinoVex.Office.Word
         /// </summary>
         /// <param name="p_listFileToRepair"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override bool AdvancedRepair(List<string> p_listFileToRepair, bool p_boolTextExtractMode)
         {
             // Holds the result of the last OOXML file processed. With several files, earlier
@@ -146,7 +143,6 @@ namespace PrinoVex.Office.Word
         /// <summary>
         /// Creates a OfficeFolder object that will have member RootName of type string
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private OfficeFolder CreateRootFolder(string p_strRootFolderName)
         {
             // The root folder always has ID 0 and no parent.
@@ -171,7 +167,6 @@ namespace PrinoVex.Office.Word
         /// Overriding event for fileFound
         /// </summary>
         /// <param name="p_objOfficeFile"></param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void OnFileFoundEvent(OfficeFile p_objOfficeFile)
         {
             OnFileFound(p_objOfficeFile);
@@ -181,7 +176,6 @@ namespace PrinoVex.Office.Word
         /// Overriding event for folderFound
         /// </summary>
         /// <param name="p_objOfficeFolder"></param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void OnFolderFoundEvent(OfficeFolder p_objOfficeFolder)
         {
             OnFolderFound(p_objOfficeFolder);
@@ -192,7 +186,6 @@ namespace PrinoVex.Office.Word
         /// </summary>
         /// <param name="p_listFileToRepair"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override bool NormalRepair(List<string> p_listFileToRepair)
         {
             // As in AdvancedRepair, only the last OOXML file's result is returned.
@@ -260,7 +253,6 @@ namespace PrinoVex.Office.Word
         /// </summary>
         /// <param name="f_mediaFolderPath"></param>
         /// <param name="document"></param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void InsertImagesInDOCX(string f_mediaFolderPath, Document document)
         {
             // Each file in the media folder is added as an inline picture. A file Word cannot
@@ -287,7 +279,6 @@ namespace PrinoVex.Office.Word
         /// <param name="f_strDocumentXmlPath"></param>
         /// <param name="document"></param>
         /// <param name="selection"></param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void InsertTextInDocx(OfficeFile f_objFile, string f_strDocumentXmlPath, Document document, Selection selection)
         {
             try
@@ -540,7 +531,6 @@ namespace PrinoVex.Office.Word
         /// health. It returns false only when neither source exists or nothing was inserted, and
         /// true otherwise, including when f_objFile is null.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override bool RepairFileAsRaw(PrinoVex.Office.IOffice.OfficeFile f_objFile, string destinationPath)
         {
             string destinationPathName = destinationPath;
@@ -653,7 +643,6 @@ namespace PrinoVex.Office.Word
         /// <summary>
         /// RepairOfficeFile
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool RunOOXMLRepairSequence()
         {
             bool IsOOXMLRepairSuccessful = false;
@@ -726,7 +715,6 @@ namespace PrinoVex.Office.Word
             return IsOOXMLRepairSuccessful;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void ParseManifests()
         {
             try
@@ -742,7 +730,6 @@ namespace PrinoVex.Office.Word
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void IsDocumentXmlMalformed()
         {
             // The path constant uses '/' and is appended directly to the unpacked root.
@@ -752,7 +739,6 @@ namespace PrinoVex.Office.Word
                 throw new MalformedXmlException(CommonMembers.DOCUMENT_XML_PATH, ExceptionMessages.MALFORMED_XML);
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ConstructRelsXml()
         {
             try
@@ -769,7 +755,6 @@ namespace PrinoVex.Office.Word
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private XmlTextWriter CreateRelsXml(string p_strTemporaryLocation)
         {
             XmlTextWriter xmlWriter = null;
@@ -799,7 +784,6 @@ namespace PrinoVex.Office.Word
             return xmlWriter;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void WriteDataToRelsXml(ref XmlTextWriter p_xmlWriter)
         {
             try
@@ -850,7 +834,6 @@ namespace PrinoVex.Office.Word
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ConstructContentTypeXml()
         {
             try
@@ -872,7 +855,6 @@ namespace PrinoVex.Office.Word
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void WriteDataToContentTypeXml(ref XmlTextWriter p_xmlWriter)
         {
             try
@@ -919,7 +901,6 @@ namespace PrinoVex.Office.Word
         /// produce one Default entry per extension; every other file produces an Override entry for
         /// its part name.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void TailorContentTypeXml(ref XmlTextWriter p_xmlWriter, DirectoryInfo p_dirInfo, ref List<string> p_listRegisteredExtensions)
         {
             try
@@ -1000,7 +981,6 @@ namespace PrinoVex.Office.Word
         /// that is a substring of another key captures those names too, so the order must be kept
         /// when adding cases.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void WritePartnameAttribute(string p_strCanonicalName, ref XmlTextWriter p_xmlWriter)
         {
             try
@@ -1131,7 +1111,6 @@ namespace PrinoVex.Office.Word
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void WriteExtensionAttribute(string p_strCanonicalName, string p_strAdditionalInfo, ref XmlTextWriter p_xmlWriter)
         {
             try
@@ -1225,7 +1204,6 @@ namespace PrinoVex.Office.Word
         /// </summary>
         /// <param name="p_objOfficeFile"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool RunOOXMLAdvancedRepairSequence(ref OfficeFile p_objOfficeFile)
         {
             bool IsOOXMLAdvancedRepairSuccessful = false;
@@ -1336,7 +1314,6 @@ namespace PrinoVex.Office.Word
         /// <summary>
         /// Always returns false; no content is extracted.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool ExtractTextFromDocument()
         {
             bool IsContentExtracted = false;
@@ -1344,7 +1321,6 @@ namespace PrinoVex.Office.Word
 
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool ReadDocumentXmlForText(ref OfficeFile p_objFile)
         {
             bool IsCreated = false;
@@ -1370,7 +1346,6 @@ namespace PrinoVex.Office.Word
             return IsCreated;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool ReadDocument(ref OfficeFile p_refOfficeFile, ref FileStream p_FileStream)
         {
             bool IsCreated = false;
@@ -1417,7 +1392,6 @@ namespace PrinoVex.Office.Word
         /// <param name="p_fileStream"></param>
         /// <param name="p_StreamReader"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private string StripDocumentFileOfXmlTags(ref FileStream p_fileStream, ref StreamReader p_StreamReader)
         {
             // Strips markup character by character: everything from '<' to the next '>' is
@@ -1476,7 +1450,6 @@ namespace PrinoVex.Office.Word
         /// the file did not exist yet; otherwise the result is null while the out path is still
         /// set.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private StreamWriter CreateTempTextFile(out string p_strOutputPath)
         {
             StreamWriter writer = null;

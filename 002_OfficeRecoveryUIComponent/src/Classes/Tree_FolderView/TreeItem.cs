@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using System.Windows;
 using PrinoVex.Office.IOffice;
 
@@ -27,9 +26,7 @@ namespace OfficeRecoveryUIComponent.Classes.Tree_FolderView
         /// </value>
         public Visibility IsSpinnerVisible
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_ShowPreviewSpinner; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 if (this.m_ShowPreviewSpinner != value)
@@ -44,9 +41,7 @@ namespace OfficeRecoveryUIComponent.Classes.Tree_FolderView
         /// </summary>
         public OfficeFile FileInfo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_OfficeFile; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_OfficeFile = value; }
         }
 
@@ -58,16 +53,13 @@ namespace OfficeRecoveryUIComponent.Classes.Tree_FolderView
         /// </value>
         public string Name
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_strName; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_strName = value; }
         }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="TreeItem" /> class.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public TreeItem()
         {
             this.m_strName = string.Empty;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Runtime.CompilerServices;
 using System.Windows;
 using PrinoVex.Office.IOffice;
 
@@ -22,9 +21,7 @@ namespace OfficeRecoveryUIComponent.Classes.Tree_FolderView
         /// </summary>
         public string ParentFolderName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_strScanParentFolder; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_strScanParentFolder = value; }
         }
 
@@ -36,7 +33,6 @@ namespace OfficeRecoveryUIComponent.Classes.Tree_FolderView
         /// </value>
         public ObservableCollection<TreeItem> ItemList
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_listTreeItems; }
         }
 
@@ -48,9 +44,7 @@ namespace OfficeRecoveryUIComponent.Classes.Tree_FolderView
         /// </value>
         public OfficeFolder FolderInfo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_OfficeFolder; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_OfficeFolder = value; }
         }
 
@@ -58,7 +52,6 @@ namespace OfficeRecoveryUIComponent.Classes.Tree_FolderView
         /// Override the GetChildrenNodes() interface.
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public IEnumerable<object> GetChildrenNodes()
         {
             // Returns the live collection, so items added later are included in the next check
@@ -69,7 +62,6 @@ namespace OfficeRecoveryUIComponent.Classes.Tree_FolderView
         /// <summary>
         /// Initializes a new instance of the <see cref="Tree_DataModel" /> class.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Tree_DataModel()
         {
             this.m_strScanParentFolder = string.Empty;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Windows;
 
 namespace OfficeRecoveryUIComponent.Classes.Tree_FolderView
@@ -23,7 +22,6 @@ namespace OfficeRecoveryUIComponent.Classes.Tree_FolderView
         /// </summary>
         public static readonly DependencyProperty IsCheckedProperty;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void OnIsCheckedPropertyChanged(DependencyObject p_dependencyObject,
             DependencyPropertyChangedEventArgs p_PropertyArgs)
         {
@@ -102,14 +100,12 @@ namespace OfficeRecoveryUIComponent.Classes.Tree_FolderView
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SetIsChecked(DependencyObject p_dependencyObject, bool? p_IsChecked)
         {
             // Null-conditional: a missing node is skipped silently.
             p_dependencyObject?.SetValue(IsCheckedProperty, p_IsChecked);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool? GetIsChecked(DependencyObject p_dependencyObject)
         {
             return (bool?) p_dependencyObject?.GetValue(IsCheckedProperty);
@@ -129,13 +125,11 @@ namespace OfficeRecoveryUIComponent.Classes.Tree_FolderView
         /// </summary>
         /// <param name="p_DependencyObject">The p_dependency object.</param>
         /// <param name="p_objParent">The p_obj parent.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SetParent(DependencyObject p_DependencyObject, object p_objParent)
         {
             p_DependencyObject?.SetValue(ScanParentProperty, p_objParent);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static object GetParent(DependencyObject p_DependencyObject)
         {
             return p_DependencyObject?.GetValue(ScanParentProperty);
@@ -146,7 +140,6 @@ namespace OfficeRecoveryUIComponent.Classes.Tree_FolderView
         /// <summary>
         ///     Initializes a new instance of the <see cref="Tree_ItemHelper" /> class.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Tree_ItemHelper()
         {
         }
@@ -154,7 +147,6 @@ namespace OfficeRecoveryUIComponent.Classes.Tree_FolderView
         /// <summary>
         ///     Initializes the <see cref="Tree_ItemHelper" /> class.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         static Tree_ItemHelper()
         {
             s_IsCheckedString = "IsChecked";

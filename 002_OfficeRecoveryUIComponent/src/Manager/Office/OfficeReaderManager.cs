@@ -2,7 +2,6 @@ using OfficeRecoveryUIComponent.Reader.Manager;
 using PrinoVex.Office.IOffice;
 using System;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace OfficeRecoveryUIComponent.Manager.Office
 {
@@ -15,7 +14,6 @@ namespace OfficeRecoveryUIComponent.Manager.Office
         /// <summary>
         /// Initializes a new instance of the <see cref="OfficeReaderManager" /> class.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal OfficeReaderManager()
         {
         }
@@ -27,7 +25,6 @@ namespace OfficeRecoveryUIComponent.Manager.Office
         /// </summary>
         /// <param name="p_objOfficeParams">Reader factory parameters</param>
         /// <returns>Reader object instance</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal IOfficeReader GetOfficeReader(OfficeReaderParams p_objOfficeParams)
         {
             // Stays null when no type qualifies or any step throws, so callers must check for null
@@ -88,7 +85,6 @@ namespace OfficeRecoveryUIComponent.Manager.Office
         /// </summary>
         /// <param name="p_type">Object type as parameter</param>
         /// <returns>Boolean</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool CheckBaseType(Type p_type)
         {
             if (p_type != null)
@@ -122,7 +118,6 @@ namespace OfficeRecoveryUIComponent.Manager.Office
         /// <param name="p_strMethodName">Name of the p_STR method.</param>
         /// <param name="p_objParameterForTheMethod">The p_obj parameter for the method.</param>
         /// <returns>return the object</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private object Process(Type p_type, string p_strClassName, string p_strMethodName, object[] p_objParameterForTheMethod)
         {
             object objReturn = null;
