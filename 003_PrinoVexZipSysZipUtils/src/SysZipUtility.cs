@@ -865,14 +865,14 @@ namespace PrinoVex.Zip.SysZipUtils {
             return _blnResult;
         }
 
-        private void InitializeFileStreams(string m_strOutputPath , string p_strSourceFilePath)
+        private void InitializeFileStreams(string p_strOutputPath , string p_strSourceFilePath)
         {
             try
             {
-                if (File.Exists(m_strOutputPath))
-                    File.Delete(m_strOutputPath);
+                if (File.Exists(p_strOutputPath))
+                    File.Delete(p_strOutputPath);
                 
-                m_fileOutput        = File.Create(m_strOutputPath);
+                m_fileOutput        = File.Create(p_strOutputPath);
                 m_zipOutputWriter   = new ZipOutputStream(m_fileOutput );
                 m_zipOutputWriter.SetLevel(3);                                        
             }
@@ -1212,18 +1212,18 @@ namespace PrinoVex.Zip.SysZipUtils {
             }
         }
 
-        private bool CompressData(string m_strSourcePath)
+        private bool CompressData(string p_strSourcePath)
         {
             bool _blnResult = false;
             try
             {
                 int intFolderOffset = 0;
-                if (this.IsSourceAFile(m_strSourcePath))
-                    intFolderOffset = m_strSourcePath.LastIndexOf("\\") + 1;
+                if (this.IsSourceAFile(p_strSourcePath))
+                    intFolderOffset = p_strSourcePath.LastIndexOf("\\") + 1;
                 else 
-                    intFolderOffset = m_strSourcePath.Length + (m_strSourcePath.EndsWith("\\") ? 0 : 1);
+                    intFolderOffset = p_strSourcePath.Length + (p_strSourcePath.EndsWith("\\") ? 0 : 1);
 
-                _blnResult = this.IsSourceAFile(m_strSourcePath) ? this.WriteCompressedDataToFile(m_strSourcePath, intFolderOffset) : this.ProcessDirectory(m_strSourcePath, intFolderOffset);
+                _blnResult = this.IsSourceAFile(p_strSourcePath) ? this.WriteCompressedDataToFile(p_strSourcePath, intFolderOffset) : this.ProcessDirectory(p_strSourcePath, intFolderOffset);
             }
             catch (Exception ex)
             {

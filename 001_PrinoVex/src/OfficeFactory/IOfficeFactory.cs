@@ -4,11 +4,11 @@ using log4net;
 namespace PrinoVex.OfficeFactory
 {
     /// <summary>
-    /// Abstract class despite the interface-style name; subclasses pick the reader type that a
-    /// given file path is opened with.
+    /// Abstract class despite the interface-style name; subclasses create the reader that the
+    /// configured product repairs, given the reader's authentication key.
     /// </summary>
     public abstract class IOfficeFactory
     {
-        public abstract IOfficeReader CreateInstance(String p_strFilePath);
+        public abstract IOfficeReader CreateInstance(String p_strAuthenticationKey);
     }
 }
