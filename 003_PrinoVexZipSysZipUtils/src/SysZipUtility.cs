@@ -97,7 +97,7 @@ namespace PrinoVex.Zip.SysZipUtils {
                 {
                     this.InitializeFileStreams(p_strSourceFilePath);
 
-                    m_strOutputPath = AppDomain.CurrentDomain.BaseDirectory.ToString() + 
+                    m_strOutputPath = AppDomain.CurrentDomain.BaseDirectory + 
                                       Path.GetFileNameWithoutExtension(p_strSourceFilePath);
 
                     m_strSourcePath = p_strSourceFilePath;
@@ -109,7 +109,7 @@ namespace PrinoVex.Zip.SysZipUtils {
                 else if (p_Mode == Configuration.MODE.COMPRESS)
                 {
                     m_strSourcePath = p_strSourceFilePath;
-                    m_strOutputPath = AppDomain.CurrentDomain.BaseDirectory.ToString() + Path.ChangeExtension(Path.GetFileName(m_strSourcePath), Common.ZIP_EXTENSION);
+                    m_strOutputPath = AppDomain.CurrentDomain.BaseDirectory + Path.ChangeExtension(Path.GetFileName(m_strSourcePath), Common.ZIP_EXTENSION);
                     this.InitializeFileStreams(m_strOutputPath, p_strSourceFilePath);
                 
                 }
@@ -309,7 +309,7 @@ namespace PrinoVex.Zip.SysZipUtils {
         private ZipLocalHeader ReadLocalFileHeader()
         {
 
-            ZipLocalHeader LocalHeader = new ZipLocalHeader(); ;
+            ZipLocalHeader LocalHeader = new ZipLocalHeader();
             
             try
             {
@@ -516,8 +516,7 @@ namespace PrinoVex.Zip.SysZipUtils {
                 {
                     Byte[] fileNameBytes = new Byte[LocalHeader.FileNameLength];
                     int intNumberOfBytesRead = m_binarySourceReader.Read(fileNameBytes, 0, LocalHeader.FileNameLength);
-                    String f_fileName = System.Text.Encoding.ASCII.GetString(fileNameBytes);
-                    LocalHeader.FileName = f_fileName;
+                    LocalHeader.FileName = System.Text.Encoding.ASCII.GetString(fileNameBytes);
                 }
 
                 Entry.LocalHeader = LocalHeader;
@@ -817,8 +816,7 @@ namespace PrinoVex.Zip.SysZipUtils {
                             int intNumberOfBytesRead = m_binarySourceReader.Read(fileNameBytes, 0, FileHeader.FileNameLength);
                             if (intNumberOfBytesRead > 0)
                             {
-                                String f_filename = System.Text.Encoding.ASCII.GetString(fileNameBytes);
-                                FileHeader.FileName = f_filename;
+                                FileHeader.FileName = System.Text.Encoding.ASCII.GetString(fileNameBytes);
                             }
                         }
 

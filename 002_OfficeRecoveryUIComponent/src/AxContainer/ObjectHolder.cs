@@ -159,12 +159,9 @@ namespace OfficeRecoveryUIComponent.AxContainer
             {
                 MsWordInstance.WindowState = Word.WdWindowState.wdWindowStateMaximize;
                 MsWordInstance.Visible = true;
-                Word.Windows oWindows;
-                oWindows = Document?.Windows;
-                Word.Window oDW;
-                foreach (Word.Window oDW_loopVariable in oWindows)
+                Word.Windows oWindows = Document?.Windows;
+                foreach (Word.Window oDW in oWindows)
                 {
-                    oDW = oDW_loopVariable;
                     oDW.Caption = "WdPreview";
                 }
 

@@ -517,7 +517,7 @@ namespace PrinoVex.Office.Excel
                                 int rowString;
                                 rowString = Int32.Parse(cellValue);
                                 int[] rowcellRef = DecodeCellReference(cellRef);
-                                worksheet.Cells[rowcellRef[0], rowcellRef[1]].Value = sharedStringList[rowString].ToString();
+                                worksheet.Cells[rowcellRef[0], rowcellRef[1]].Value = sharedStringList[rowString];
                             }
                             else
                             {

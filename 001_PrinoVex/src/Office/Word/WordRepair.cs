@@ -306,10 +306,9 @@ namespace PrinoVex.Office.Word
                             bool underline = false;
                             bool bold = false;
                             WdParagraphAlignment newPalign = WdParagraphAlignment.wdAlignParagraphLeft;
-                            IXmlLineInfo myLine;
                             // The reader is used as IXmlLineInfo only to track its position for
-                            // the stall check above.
-                            myLine = myLine = r as IXmlLineInfo;
+                            // the stall check below.
+                            IXmlLineInfo myLine = r as IXmlLineInfo;
                             while (!r.EOF)
                             {
                                 try
@@ -367,7 +366,7 @@ namespace PrinoVex.Office.Word
                                                         // Only left, right and center change the alignment;
                                                         // any other value leaves the previous one in place.
                                                         atrPresent = r.MoveToAttribute(r.Prefix + ":" + "val");
-                                                        switch (r.Value.ToString())
+                                                        switch (r.Value)
                                                         {
                                                             case "left":
                                                                 newPalign = WdParagraphAlignment.wdAlignParagraphLeft;
@@ -394,7 +393,7 @@ namespace PrinoVex.Office.Word
                                             if (underline)
                                                 selection.Font.Underline = WdUnderline.wdUnderlineSingle;
                                             selection.TypeText(r.Value);
-                                            data = r.Value.ToString();
+                                            data = r.Value;
                                             if (bold)
                                             {
                                                 bold = false;

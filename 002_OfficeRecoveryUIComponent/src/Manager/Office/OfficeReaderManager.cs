@@ -46,7 +46,7 @@ namespace OfficeRecoveryUIComponent.Manager.Office
                 {
                     // Matches on the short type name only, case-sensitive; if several types share
                     // the name, the last match wins because the loop never breaks.
-                    if (type.Name.ToString().Equals(p_objOfficeParams.FactoryclassName))
+                    if (type.Name.Equals(p_objOfficeParams.FactoryclassName))
                     {
                         if (!type.IsInterface && type.IsClass)
                         {
