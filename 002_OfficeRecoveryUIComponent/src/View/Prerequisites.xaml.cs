@@ -59,7 +59,7 @@ private void DataGridRow_MouseDown(object sender, MouseButtonEventArgs e)
 	this.lblDetails.Content = string.Empty;
 }
 
-private void LinkLabelSampleCSV_RequestNavigate(object sender, RequestNavigateEventArgs e)
+private void LinkLabelMoreInformation_RequestNavigate(object sender, RequestNavigateEventArgs e)
 {
 	try
 	{

@@ -15,15 +15,15 @@ public Splash()
     // StartCloseTimer.
     this.dispatcherTimer = new DispatcherTimer();
     this.InitializeComponent();
-    string text = ConfigurationManager.AppSettings.Get("ProductName");
+    string strProductName = ConfigurationManager.AppSettings.Get("ProductName");
     // Word is tested first, so a name containing both words shows the Word image; a name with
     // neither leaves both images visible.
-    if (text.Contains("Word"))
+    if (strProductName.Contains("Word"))
     {
         this.ExcelSplashImage.Visibility = Visibility.Hidden;
         this.WordSplashImage.Visibility = Visibility.Visible;
     }
-    else if (text.Contains("Excel"))
+    else if (strProductName.Contains("Excel"))
     {
         this.ExcelSplashImage.Visibility = Visibility.Visible;
         this.WordSplashImage.Visibility = Visibility.Hidden;
