@@ -1,4 +1,3 @@
-
 namespace OfficeRecoveryUIComponent.Classes
 {
     /// <summary>
